@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 
-using DG.Tweening;
 
 #pragma warning disable 0618
 

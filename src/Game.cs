@@ -13,7 +13,7 @@ public enum GameMode
 /// Режим сервера
 /// </summary>
 public enum ServerMode
-{ RANDOM, OFFLAIN }
+{ RANDOM, OFFLAIN, CUSTOM_CREATE, CUSTOM_SEARCH }
 
 /// <summary>
 /// Настройки игры

@@ -134,7 +134,7 @@ public class GameInit : MonoBehaviour
 	void Start()
 	{
 		// If local
-		if (Game.Settings.Server == Game.Server.OFFLINE)
+		if (Game.Settings.Server == ServerMode.OFFLAIN)
 		{
 			Init();
 		}
@@ -243,7 +243,7 @@ public class GameInit : MonoBehaviour
 		if (Game.Settings == null)
 			Game.Set(GameMode.CLASSIC_OFFLAIN);
 
-		if (Game.Settings.Server == Game.Server.OFFLINE || !Game.IsOnline)
+		if (Game.Settings.Server == ServerMode.OFFLAIN || !Game.IsOnline)
 			ClassicOffline();
 		else
 			ClassicOnline();

@@ -258,10 +258,12 @@ public class UI_MENU : MonoBehaviour {
 		RunGame(true);
 	}
 	void ModeDeathmatch() {
-
+		Game.Set(GameMode.DEATHMATCH);
+		RunGame(true);
 	}
 	void ModeSurvive() {
-
+		Game.Set(GameMode.SURVIVE);
+		RunGame(true);
 	}
 	void ModePrivate() {
 

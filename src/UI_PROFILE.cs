@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using JalleLix.GoogleFirebase;
 
 /// <summary>
 /// Profile window with a statistics tab and a preferences tab. Only one instance becomes main,
@@ -241,7 +242,7 @@ public class UI_PROFILE : MonoBehaviour
         });
         // The saved state is set before the listener is added, so the start-up value is neither
         // resent nor logged.
-        toggleNonPersonilizedAds.isOn = JalleLix.GoogleFirebase.Admob.IsNonPersonalizedAds;
+        toggleNonPersonilizedAds.isOn = AdmobAd.IsNonPersonalizedAds;
         toggleNonPersonilizedAds.onValueChanged.AddListener((x) =>
         {
             OnNonPersonilizedAds(x);
@@ -375,19 +376,22 @@ public class UI_PROFILE : MonoBehaviour
     }
     void LoginWithFacebook()
     {
+        Auth_FB.FacebookAuth();
     }
     void LoginWithGoogle()
     {
+        Auth_FB.GoogleAuth();
     }
     void LoginWithGooglePlay()
     {
+        Auth_FB.GooglePlayAuth();
     }
     /// <summary>
     /// Passes the choice to the ads consent state and logs which way it changed.
     /// </summary>
     void OnNonPersonilizedAds(bool value)
     {
-        JalleLix.GoogleFirebase.Admob.SetNonPersonalizedAdsState(value);
+        AdmobAd.SetNonPersonalizedAdsState(value);
         AnalyticsAssistant.LogEvent("npa_admob", value ? "changed_to_npa" : "changed_to_pa", 1);
     }
     /// <summary>

@@ -1,0 +1,67 @@
+// Stand-in for the Unity engine: coroutine yield instructions and AsyncOperation.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal object waitingOn;
+        internal int waitFrame;
+        internal float waitUntil;
+        internal bool done;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction
+    {
+        public abstract bool keepWaiting { get; }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        private bool completedFlag;
+        public virtual bool isDone => completedFlag;
+        public virtual float progress => isDone ? 1f : 0f;
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+
+        protected internal void Complete()
+        {
+            completedFlag = true;
+            completed?.Invoke(this);
+        }
+    }
+}

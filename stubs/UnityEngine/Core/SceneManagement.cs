@@ -1,0 +1,85 @@
+// Stand-in for the Unity engine: UnityEngine.SceneManagement. The host registers each scene by name
+// with the code that builds its objects (what a scene file holds); a load replaces the active
+// scene's objects, keeping the DontDestroyOnLoad ones, then raises sceneLoaded.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal sealed class Data
+        {
+            public string name;
+            public int handle;
+        }
+
+        private readonly Data data;
+
+        internal Scene(Data data)
+        {
+            this.data = data;
+        }
+
+        public string name => data?.name;
+        public int buildIndex => data == null ? -1 : SceneManager.BuildIndex(data.name);
+        public bool isLoaded => data != null && (data == SceneManager.ActiveData || data == SceneManager.DontDestroyScene);
+        public bool IsValid() => data != null;
+    }
+
+    public static class SceneManager
+    {
+        private static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
+        private static int nextHandle;
+
+        internal static Scene.Data ActiveData { get; private set; } = new Scene.Data { name = "", handle = nextHandle++ };
+        internal static readonly Scene.Data DontDestroyScene = new Scene.Data { name = "DontDestroyOnLoad", handle = nextHandle++ };
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        /// <summary>The host's part: a scene name and the code that builds its objects.</summary>
+        public static void Register(string name, Action build)
+        {
+            scenes.RemoveAll(s => s.Key == name);
+            scenes.Add(new KeyValuePair<string, Action>(name, build));
+        }
+
+        internal static int BuildIndex(string name) => scenes.FindIndex(s => s.Key == name);
+
+        public static Scene GetActiveScene() => new Scene(ActiveData);
+
+        /// <summary>As in Unity, the scene is loaded at the start of the next frame.</summary>
+        public static void LoadScene(string name) => LoadSceneAsync(name);
+
+        public static void LoadScene(int buildIndex) => LoadScene(scenes[buildIndex].Key);
+
+        public static AsyncOperation LoadSceneAsync(string name)
+        {
+            var op = new AsyncOperation();
+            Engine.AtNextFrame(() =>
+            {
+                LoadNow(name);
+                op.Complete();
+            });
+            return op;
+        }
+
+        /// <summary>Loads a registered scene at once: the host's start and the tests use it.</summary>
+        public static void LoadNow(string name)
+        {
+            int index = BuildIndex(name);
+            if (index < 0)
+                throw new ArgumentException("Scene '" + name + "' is not registered with the player");
+
+            foreach (GameObject go in Engine.LiveObjects().Where(g => g.transform.parent == null && g.sceneData != DontDestroyScene).ToList())
+                Engine.DestroyNow(go);
+
+            ActiveData = new Scene.Data { name = name, handle = nextHandle++ };
+            Time.timeSinceLevelLoad = 0f;
+            Engine.BuildScene(scenes[index].Value);
+            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+        }
+    }
+}

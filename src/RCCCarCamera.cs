@@ -27,13 +27,16 @@ public class RCCCarCamera : MonoBehaviour
 
     public CameraPosition cameraPosition = CameraPosition.FOLLOW_TARGET;
 
-    public Transform playerCar;
+    /// <summary>
+    /// The car followed.
+    /// </summary>
+    Transform playerCar;
     public Camera thisCam;
 
     [Header("FOLLOW")]
-    public float distance = 6f;         // Metres behind the car
-    public float height = 2f;           // Metres above the car
-    public float angle = 10f;           // Degrees looking down
+    [SerializeField] private float distance = 6f;       // Metres behind the car
+    [SerializeField] private float height = 2f;         // Metres above the car
+    [SerializeField] private float angle = 10f;         // Degrees looking down
     [SerializeField] private float followSpeed = 5f;
 
     [Header("PAUSED")]
@@ -73,8 +76,7 @@ public class RCCCarCamera : MonoBehaviour
     /// </summary>
     public void RefreshCamera()
     {
-        if (GameInit.main)
-            playerCar = GameInit.main.playerTransform;
+        playerCar = GameInit.main.playerTransform;
     }
 
     public void SetView(float distance, float height, float angle)
@@ -158,9 +160,6 @@ public class RCCCarCamera : MonoBehaviour
     {
         get
         {
-            if (!GameInit.main)
-                return new List<GameObject>();
-
             return GameInit.main.targets.FindAll(x => x && x.tag == "Player");
         }
     }

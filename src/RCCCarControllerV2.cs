@@ -51,12 +51,12 @@ public class RCCCarControllerV2 : MonoBehaviour
     /// <summary>
     /// KPH, negative backwards.
     /// </summary>
-    public float speed;
-    public float engineRPM;
+    float speed;
+    float engineRPM;
     /// <summary>
     /// Zero-based, -1 is reverse.
     /// </summary>
-    public int currentGear;
+    int currentGear;
 
     float gasInput;
     float brakeInput;
@@ -75,7 +75,7 @@ public class RCCCarControllerV2 : MonoBehaviour
     /// Health lost for each m/s of a contact, e.g. 1 with a contact at 30 gives 30.
     /// </summary>
     [SerializeField] float damageMultiplier = 1f;
-    public float health;
+    float health;
     /// <summary>
     /// Seconds since the car's last contact with another car (hit timer modes).
     /// </summary>
@@ -114,14 +114,6 @@ public class RCCCarControllerV2 : MonoBehaviour
         get
         {
             return GetComponent<CUSTOMIZATION>();
-        }
-    }
-
-    public bool IsCrashed
-    {
-        get
-        {
-            return isCrashed;
         }
     }
 

@@ -58,10 +58,35 @@ namespace UnityEngine
             map[source] = go;
             map[source.transform] = go.transform;
             foreach (Component c in source.components.Where(c => !(c is Transform) && !c.destroyed))
-                map[c] = go.AddComponentInternal(c.GetType(), false);
+                map[c] = go.AddComponentInternal(c.GetType(), false, false);
             foreach (Transform child in source.transform.children)
                 CloneObject(child.gameObject, map, asset).transform.AttachClone(go.transform);
             return go;
+        }
+
+        /// <summary>
+        /// What Unity's serializer does to a new component: a serialized string, list, array or
+        /// [Serializable] class is never null.
+        /// </summary>
+        internal static void Init(object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (!Serialized(f) || ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || !Copyable(ft) || f.GetValue(target) != null)
+                        continue;
+                    if (ft == typeof(string))
+                        f.SetValue(target, "");
+                    else if (ft.IsArray)
+                        f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (depth < 7 && ft != typeof(object) && !ft.IsAbstract)
+                    {
+                        object value = New(ft);
+                        Init(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
+                }
         }
 
         /// <summary>Like Unity's serializer, a class without a parameterless constructor is made without one.</summary>

@@ -75,10 +75,14 @@ namespace UnityEngine
             return AddComponentInternal(type, true);
         }
 
-        internal Component AddComponentInternal(Type type, bool wake)
+        internal Component AddComponentInternal(Type type, bool wake, bool required = true)
         {
+            foreach (RequireComponent r in required ? type.GetCustomAttributes(typeof(RequireComponent), true) : Array.Empty<object>())
+                if (GetComponent(r.m_Type0) == null)
+                    AddComponentInternal(r.m_Type0, wake);
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
+            Cloner.Init(c, 0);
             components.Add(c);
             if (wake)
                 Engine.ComponentAdded(c);

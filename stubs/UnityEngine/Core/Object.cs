@@ -107,10 +107,10 @@ namespace UnityEngine
             return FindObjectsOfType<T>().FirstOrDefault();
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
         {
-            return Engine.LiveObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).OfType<T>().ToArray();
+            return Engine.LiveObjects().Where(g => includeInactive || g.activeInHierarchy)
+                .SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
         }
     }
 

@@ -66,9 +66,12 @@ namespace Player
 
         private static float Parse(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
-        /// <summary>The active object of that name, else any live one.</summary>
+        /// <summary>The active object of that name, else any live one; "a/b" is the child b of a.</summary>
         public static GameObject Find(string name)
         {
+            int slash = name.IndexOf('/');
+            if (slash > 0)
+                return Find(name[..slash])?.transform.Find(name[(slash + 1)..])?.gameObject;
             var all = UnityEngine.Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject).Where(g => g.name == name).ToList();
             return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
         }
@@ -77,6 +80,8 @@ namespace Player
         {
             var toggle = target.GetComponent<Toggle>();
             var button = target.GetComponent<Button>();
+            if (!target.activeInHierarchy)
+                return;
             if (toggle != null && toggle.IsInteractable())
                 toggle.isOn = !toggle.isOn;
             else if (button != null && button.IsInteractable())

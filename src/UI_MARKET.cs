@@ -42,8 +42,8 @@ public class UI_MARKET : MonoBehaviour, IStoreListener
     private Button btnClose;
     [SerializeField]
     private List<Good> goods = new List<Good>();
-
-    private static readonly Good removeAdsGood = new Good { productID = RemoveAdsKey, type = ProductType.NonConsumable };
+    [SerializeField]
+    private Good removeAdsGood;                 //productID RemoveAdsKey, NonConsumable
 
     private static IStoreController storeController;
 
@@ -51,7 +51,7 @@ public class UI_MARKET : MonoBehaviour, IStoreListener
     {
         get
         {
-            return removeAdsGood;
+            return main.removeAdsGood;
         }
     }
 

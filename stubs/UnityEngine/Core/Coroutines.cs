@@ -43,19 +43,11 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private bool completedFlag;
         public virtual bool isDone => completedFlag;
         public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
 
         protected internal void Complete()

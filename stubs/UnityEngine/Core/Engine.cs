@@ -26,7 +26,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float at, repeat;
+            public float at;
         }
 
         /// <summary>Exceptions thrown by scripts' messages and coroutines, logged and passed over as Unity does.</summary>
@@ -47,8 +47,9 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and timer: a fresh player, for the next run in the same process.</summary>
         public static void Reset()
         {
+            // As the player quits: every object disabled and destroyed, so no handler outlives it.
             foreach (GameObject go in objects.ToList())
-                go.destroyed = true;
+                DestroyNow(go);
             objects.Clear();
             coroutines.Clear();
             destroyQueue.Clear();
@@ -56,7 +57,7 @@ namespace UnityEngine
             invokes.Clear();
             Exceptions.Clear();
             OnFrame = null;
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.fixedTime = Time.timeSinceLevelLoad = 0f;
+            Time.time = Time.realtimeSinceStartup = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
@@ -348,29 +349,16 @@ namespace UnityEngine
                     Step(co);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
+            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + delay });
         }
 
         private static void RunInvokes()
         {
             foreach (Invocation i in invokes.Where(i => Time.time >= i.at).ToList())
             {
-                if (i.repeat > 0f)
-                    i.at += i.repeat;
-                else
-                    invokes.Remove(i);
+                invokes.Remove(i);
                 if (!i.owner.destroyed && i.owner.isActiveAndEnabled)
                     Call(i.owner, i.method, Array.Empty<object>());
             }
@@ -402,11 +390,9 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = FrameTime;
-            Time.unscaledTime += FrameTime;
             Time.realtimeSinceStartup += FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.timeSinceLevelLoad += Time.deltaTime;
 
             foreach (Action action in nextFrame.ToList())
             {

@@ -66,8 +66,6 @@ namespace UnityEngine
             activeSelfValue = value;
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -134,20 +132,6 @@ namespace UnityEngine
                 received |= Engine.Call(mb, methodName, value == null ? Array.Empty<object>() : new[] { value });
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public static GameObject Find(string name)
-        {
-            return Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

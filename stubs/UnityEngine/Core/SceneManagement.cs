@@ -24,9 +24,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => data?.name;
-        public int buildIndex => data == null ? -1 : SceneManager.BuildIndex(data.name);
-        public bool isLoaded => data != null && (data == SceneManager.ActiveData || data == SceneManager.DontDestroyScene);
-        public bool IsValid() => data != null;
     }
 
     public static class SceneManager
@@ -53,8 +50,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>As in Unity, the scene is loaded at the start of the next frame.</summary>
         public static void LoadScene(string name) => LoadSceneAsync(name);
 
-        public static void LoadScene(int buildIndex) => LoadScene(scenes[buildIndex].Key);
-
         public static AsyncOperation LoadSceneAsync(string name)
         {
             var op = new AsyncOperation();
@@ -77,7 +72,6 @@ namespace UnityEngine.SceneManagement
                 Engine.DestroyNow(go);
 
             ActiveData = new Scene.Data { name = name, handle = nextHandle++ };
-            Time.timeSinceLevelLoad = 0f;
             Engine.BuildScene(scenes[index].Value);
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's AssetBundle: a bundle file is plain JSON listing its assets (prefabs described
-// by their objects, components and serialized field values; blank textures; audio clips), built into
-// engine objects the first time each is loaded.
+// by their objects, components and serialized field values; blank textures), built into engine
+// objects the first time each is loaded.
 using System;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -11,9 +11,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The file holds { "assets": { "Assets/Path/Name.ext": entry, ... } }. An entry is a texture
-    /// ({ "texture": true, "width": 512, "height": 512 }), an audio clip ({ "clip": true, "length":
-    /// 90 }) or else a prefab object: { "name", "active", "tag", "layer", "localPosition",
-    /// "localEulerAngles", "localScale", "components": [ { "type", "fields" } ], "children": [ ... ] },
+    /// ({ "texture": true, "width": 512, "height": 512 }) or else a prefab object: { "name", "tag",
+    /// "localPosition", "localEulerAngles", "components": [ { "type", "fields" } ], "children": [ ... ] },
     /// every key optional. A field that holds an engine object (or a list or array of them) names it
     /// by a path: "" or "." is the prefab's root, "Body/Paint" a child below it, and a path starting
     /// with "Assets/" another asset of the same bundle.
@@ -23,13 +22,11 @@ namespace UnityEngine
         private static readonly UnityFieldsResolver resolver = new UnityFieldsResolver();
         private static Dictionary<string, Type> componentTypes;
 
-        private readonly string file;
         private readonly Dictionary<string, JProperty> entries = new Dictionary<string, JProperty>();
         private readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         private AssetBundle(string file, JObject assets)
         {
-            this.file = file;
             name = Path.GetFileName(file);
             foreach (JProperty asset in assets.Properties())
                 entries[asset.Name.ToLowerInvariant()] = asset;
@@ -78,23 +75,11 @@ namespace UnityEngine
         /// </summary>
         private Object LoadAsset(string name, Type type)
         {
-            if (name == null)
-                throw new ArgumentNullException(nameof(name));
             string key = name.ToLowerInvariant();
             if (!entries.TryGetValue(key, out JProperty entry))
                 return null;
             if (!loaded.TryGetValue(key, out Object asset))
-            {
-                try
-                {
-                    asset = Build(entry.Name, (JObject)entry.Value);
-                }
-                catch (Exception e) when (e is InvalidDataException || e is JsonException || e is InvalidCastException)
-                {
-                    throw new InvalidDataException(file + ": " + entry.Name + ": " + e.Message, e);
-                }
-                loaded[key] = asset;
-            }
+                loaded[key] = asset = Build(entry.Name, (JObject)entry.Value);
             if (type.IsInstanceOfType(asset))
                 return asset;
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(type))
@@ -124,8 +109,6 @@ namespace UnityEngine
             string assetName = Path.GetFileNameWithoutExtension(path);
             if ((bool?)entry["texture"] == true)
                 return new Texture2D((int?)entry["width"] ?? 1, (int?)entry["height"] ?? 1) { name = assetName };
-            if ((bool?)entry["clip"] == true)
-                return new AudioClip(assetName, (float?)entry["length"] ?? 0f);
             return BuildPrefab(path, entry);
         }
 
@@ -141,21 +124,11 @@ namespace UnityEngine
             {
                 ContractResolver = resolver,
                 Converters = { new ReferenceConverter(this, root) },
-                MissingMemberHandling = MissingMemberHandling.Error,
                 ObjectCreationHandling = ObjectCreationHandling.Replace
             });
             foreach (var (component, values) in fields)
-            {
-                try
-                {
-                    using (JsonReader reader = values.CreateReader())
-                        serializer.Populate(reader, component);
-                }
-                catch (JsonException e)
-                {
-                    throw new InvalidDataException(component.GetType().Name + ": " + e.Message, e);
-                }
-            }
+                using (JsonReader reader = values.CreateReader())
+                    serializer.Populate(reader, component);
             return root;
         }
 
@@ -166,14 +139,10 @@ namespace UnityEngine
                 go.transform.SetParent(parent, false);
             if (node["tag"] != null)
                 go.tag = (string)node["tag"];
-            if (node["layer"] != null)
-                go.layer = (int)node["layer"];
             if (node["localPosition"] != null)
                 go.transform.localPosition = node["localPosition"].ToObject<Vector3>();
             if (node["localEulerAngles"] != null)
                 go.transform.localEulerAngles = node["localEulerAngles"].ToObject<Vector3>();
-            if (node["localScale"] != null)
-                go.transform.localScale = node["localScale"].ToObject<Vector3>();
 
             var added = new List<Component>();
             foreach (JObject c in node["components"] ?? new JArray())
@@ -188,36 +157,18 @@ namespace UnityEngine
             }
             foreach (JObject child in node["children"] ?? new JArray())
                 BuildObject(child, "GameObject", go.transform, fields);
-            if ((bool?)node["active"] == false)
-                go.SetActive(false);
             return go;
         }
 
         /// <summary>
-        /// A component class of the game or the stand-ins, by its simple name ("PlayerInfo") or its
-        /// full name ("UnityEngine.AudioSource", "Outer.Inner" or "Outer+Inner" for a nested one).
+        /// A component class of the game or the stand-ins, by its simple name ("PlayerInfo").
         /// </summary>
         private static Type ComponentType(string typeName)
         {
-            if (componentTypes == null)
-            {
-                var map = new Dictionary<string, Type>();
-                foreach (Type t in typeof(AssetBundle).Assembly.GetTypes())
-                {
-                    if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
-                        continue;
-                    // A simple name that two classes share maps to null: it needs the full name.
-                    map[t.Name] = map.ContainsKey(t.Name) ? null : t;
-                    map[t.FullName] = t;
-                    map[t.FullName.Replace('+', '.')] = t;
-                }
-                componentTypes = map;
-            }
-            if (typeName == null || !componentTypes.TryGetValue(typeName, out Type type))
-                throw new InvalidDataException("No component class named '" + typeName + "'.");
-            if (type == null)
-                throw new InvalidDataException("Several component classes are named '" + typeName + "': give the full name.");
-            return type;
+            componentTypes ??= typeof(AssetBundle).Assembly.GetTypes()
+                .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                .GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
+            return componentTypes.TryGetValue(typeName, out Type type) ? type : throw new InvalidDataException("No component class named '" + typeName + "'.");
         }
 
         /// <summary>
@@ -282,10 +233,6 @@ namespace UnityEngine
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
-                if (reader.TokenType == JsonToken.Null)
-                    return null;
-                if (reader.TokenType != JsonToken.String)
-                    throw new JsonSerializationException("A reference to a " + objectType.Name + " is a path string, at " + reader.Path + ".");
                 string path = (string)reader.Value;
                 Object target;
                 if (path.StartsWith("assets/", StringComparison.OrdinalIgnoreCase))
@@ -300,9 +247,7 @@ namespace UnityEngine
                         : typeof(Component).IsAssignableFrom(objectType) ? t.GetComponent(objectType)
                         : null;
                 }
-                if (target == null)
-                    throw new JsonSerializationException("No " + objectType.Name + " at '" + path + "', for " + reader.Path + ".");
-                return target;
+                return target ?? throw new JsonSerializationException("No " + objectType.Name + " at '" + path + "', for " + reader.Path + ".");
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -13,10 +13,6 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason { NoProductsAvailable }
 
-    public interface IPurchasingModule
-    {
-    }
-
     public interface IExtensionProvider
     {
     }
@@ -35,7 +31,7 @@ namespace UnityEngine.Purchasing
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
     }
 
-    public sealed class StandardPurchasingModule : IPurchasingModule
+    public sealed class StandardPurchasingModule
     {
         public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
     }
@@ -72,7 +68,7 @@ namespace UnityEngine.Purchasing
     {
         internal readonly ProductCollection products = new ProductCollection();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {

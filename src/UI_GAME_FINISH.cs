@@ -414,6 +414,7 @@ public class UI_GAME_FINISH : MonoBehaviour
     void ChangeMode()
     {
         CameraMode(!viewModeAuto);
+        if (viewModeAuto) RCCCarCamera.instance.AutoChangeCameraTarget();
     }
 
     void CameraLeft()

@@ -11,45 +11,24 @@ public class AdmobAd : MonoBehaviour
 {
     #region Var
     [Header("Ad units")]
-    [SerializeField]
-    private string appId = "ca-app-pub-3940256099942544~3347511713";                //Google's test app
-    [SerializeField]
-    private string idBanner = "ca-app-pub-3940256099942544/6300978111";
-    [SerializeField]
-    private string idInterstitial = "ca-app-pub-3940256099942544/1033173712";
-    [SerializeField]
-    private string idRewardedVideo = "ca-app-pub-3940256099942544/5224354917";
-    [SerializeField]
-    private string idNativeAdUnified = "ca-app-pub-3940256099942544/2247696110";
-    #endregion
+    [SerializeField] private string appId = "ca-app-pub-3940256099942544~3347511713";                //Google's test app
+    [SerializeField] private string idBanner = "ca-app-pub-3940256099942544/6300978111";
+    [SerializeField] private string idInterstitial = "ca-app-pub-3940256099942544/1033173712";
+    [SerializeField] private string idRewardedVideo = "ca-app-pub-3940256099942544/5224354917";
+    [SerializeField] private string idNativeAdUnified = "ca-app-pub-3940256099942544/2247696110";
 
-    #region Const
-    /// <summary>
-    /// Stored as 0 once the ads are bought off; a missing key reads as ads on.
-    /// </summary>
+    // Stored as 0 once the ads are bought off; as 1 while the player asks for non-personalized ads.
     private const string keyAds = "parameter_ads";
-    /// <summary>
-    /// Stored as 1 while the player asks for non-personalized ads.
-    /// </summary>
     private const string keyNonPersonalizedAds = "parameter_npa";
     #endregion
 
     #region Units
-    /// <summary>
-    /// Null while the ads are removed.
-    /// </summary>
     public static Banner banner { get; private set; }
-    /// <summary>
-    /// Null while the ads are removed.
-    /// </summary>
     public static Interstitial interstitial { get; private set; }
     /// <summary>
     /// Kept after the ads are removed: the player asks for it and is paid for watching.
     /// </summary>
     public static RewardedVideo rewardedVideo { get; private set; }
-    /// <summary>
-    /// Null while the ads are removed.
-    /// </summary>
     public static NativeAdUnified nativeAdUnified { get; private set; }
     #endregion
 
@@ -58,60 +37,34 @@ public class AdmobAd : MonoBehaviour
     public static AdmobAd main => _main;
 
     /// <summary>
-    /// Only the first instance starts the ads; a duplicate removes only this component.
+    /// Only the first instance starts the ads; a duplicate removes only this component. The units
+    /// are loaded at once, so the first interstitial is ready by the first match and the banner
+    /// waits hidden for the pause.
     /// </summary>
     void Awake()
     {
-        if (!_main)
-        {
-            _main = this;
-            Init();
-        }
-        else
+        if (_main)
         {
             Destroy(this);
+            return;
         }
-    }
-    #endregion
-
-    #region Init
-    /// <summary>
-    /// Creates the units and loads them, so the first interstitial is ready by the first match and
-    /// the banner waits hidden for the pause.
-    /// </summary>
-    void Init()
-    {
+        _main = this;
         MobileAds.Initialize(appId);
 
         // The SDK keeps one rewarded video for the app, so one wrapper serves the whole run.
         if (rewardedVideo == null) rewardedVideo = new RewardedVideo(idRewardedVideo);
         rewardedVideo.Load(false);
 
-        if (IsAds)
-        {
-            banner = new Banner(idBanner);
-            banner.Load(false);
-            interstitial = new Interstitial(idInterstitial);
-            interstitial.Load(false);
-            nativeAdUnified = new NativeAdUnified(idNativeAdUnified);
-        }
-        else
-        {
-            banner = null;
-            interstitial = null;
-            nativeAdUnified = null;
-        }
+        banner = IsAds ? new Banner(idBanner) : null;
+        interstitial = IsAds ? new Interstitial(idInterstitial) : null;
+        nativeAdUnified = IsAds ? new NativeAdUnified(idNativeAdUnified) : null;
+        banner?.Load(false);
+        interstitial?.Load(false);
     }
     #endregion
 
     #region Ads state
-    public static bool IsAds
-    {
-        get
-        {
-            return PlayerPrefs.GetInt(keyAds, 1) == 1;
-        }
-    }
+    public static bool IsAds => PlayerPrefs.GetInt(keyAds, 1) == 1;
 
     /// <summary>
     /// Saves the purchase for good and drops the forced units at once; the rewarded video stays.
@@ -120,29 +73,14 @@ public class AdmobAd : MonoBehaviour
     {
         PlayerPrefs.SetInt(keyAds, 0);
         PlayerPrefs.Save();
-
-        if (banner != null)
-        {
-            banner.Destroy();
-            banner = null;
-        }
-        if (interstitial != null)
-        {
-            interstitial.Destroy();
-            interstitial = null;
-        }
+        banner?.Destroy();
+        interstitial?.Destroy();
+        banner = null;
+        interstitial = null;
         nativeAdUnified = null;
     }
-    #endregion
 
-    #region Non-personalized ads
-    public static bool IsNonPersonalizedAds
-    {
-        get
-        {
-            return PlayerPrefs.GetInt(keyNonPersonalizedAds, 0) == 1;
-        }
-    }
+    public static bool IsNonPersonalizedAds => PlayerPrefs.GetInt(keyNonPersonalizedAds, 0) == 1;
 
     /// <summary>
     /// Saved at once; the units already loaded keep their request, the next requests carry it.
@@ -176,9 +114,9 @@ public class AdmobAd : MonoBehaviour
     }
     #endregion
 
-    #region Banner
+    #region Units
     /// <summary>
-    /// One banner at the bottom of the screen. It is loaded once and then only shown and hidden.
+    /// One banner at the bottom of the screen, loaded once and then only shown and hidden.
     /// </summary>
     public class Banner
     {
@@ -197,17 +135,12 @@ public class AdmobAd : MonoBehaviour
         public void Load(bool show)
         {
             isShown = show;
-            if (view != null) view.Destroy();
-
+            view?.Destroy();
             view = new BannerView(id, AdSize.Banner, AdPosition.Bottom);
             // A banner shows itself when loaded, so a hidden one is hidden right then.
             view.OnAdLoaded += (sender, args) =>
             {
                 if (!isShown) ((BannerView)sender).Hide();
-            };
-            view.OnAdFailedToLoad += (sender, args) =>
-            {
-                Debug.Log("Banner failed to load: " + args.Message);
             };
             view.LoadAd(Request);
         }
@@ -215,25 +148,18 @@ public class AdmobAd : MonoBehaviour
         public void Show()
         {
             isShown = true;
-            if (view == null) Load(true);
-            else view.Show();
+            view.Show();
         }
 
         public void Hide()
         {
             isShown = false;
-            if (view != null) view.Hide();
+            view.Hide();
         }
 
-        public void Destroy()
-        {
-            if (view != null) view.Destroy();
-            view = null;
-        }
+        public void Destroy() => view.Destroy();
     }
-    #endregion
 
-    #region Interstitial
     /// <summary>
     /// A full-screen ad. Every closed one is followed by a new load, so the next Show finds one
     /// ready.
@@ -242,7 +168,6 @@ public class AdmobAd : MonoBehaviour
     {
         private readonly string id;
         private InterstitialAd ad;
-        private bool isLoading;
         private bool showOnLoad;
 
         public Interstitial(string id)
@@ -256,53 +181,29 @@ public class AdmobAd : MonoBehaviour
         public void Load(bool show)
         {
             showOnLoad = show;
-            isLoading = true;
-            if (ad != null) ad.Destroy();
-
+            ad?.Destroy();
             ad = new InterstitialAd(id);
             ad.OnAdLoaded += (sender, args) =>
             {
-                isLoading = false;
                 if (showOnLoad) Show();
             };
-            ad.OnAdFailedToLoad += (sender, args) =>
-            {
-                isLoading = false;
-                Debug.Log("Interstitial failed to load: " + args.Message);
-            };
-            ad.OnAdClosed += (sender, args) =>
-            {
-                Load(false);
-            };
+            ad.OnAdClosed += (sender, args) => Load(false);
             ad.LoadAd(Request);
         }
 
         /// <summary>
-        /// Shows the loaded ad. With none ready and none loading, a new one is loaded for the next
-        /// time instead.
+        /// Shows the loaded ad; one still loading is not shown.
         /// </summary>
         public void Show()
         {
-            if (ad != null && ad.IsLoaded())
-            {
-                showOnLoad = false;
-                ad.Show();
-            }
-            else if (!isLoading)
-            {
-                Load(false);
-            }
+            if (!ad.IsLoaded()) return;
+            showOnLoad = false;
+            ad.Show();
         }
 
-        public void Destroy()
-        {
-            if (ad != null) ad.Destroy();
-            ad = null;
-        }
+        public void Destroy() => ad.Destroy();
     }
-    #endregion
 
-    #region Rewarded video
     /// <summary>
     /// The rewarded video. The action given to Show runs once, when the player has earned the
     /// reward; a closed video is followed by a new load.
@@ -323,20 +224,13 @@ public class AdmobAd : MonoBehaviour
             {
                 if (showOnLoad) Show(onRewarded);
             };
-            video.OnAdFailedToLoad += (sender, args) =>
-            {
-                Debug.Log("Rewarded video failed to load: " + args.Message);
-            };
             video.OnAdRewarded += (sender, args) =>
             {
                 Action reward = onRewarded;
                 onRewarded = null;
-                if (reward != null) reward();
+                reward?.Invoke();
             };
-            video.OnAdClosed += (sender, args) =>
-            {
-                LoadAd(false);
-            };
+            video.OnAdClosed += (sender, args) => LoadAd(false);
         }
 
         /// <summary>
@@ -355,15 +249,13 @@ public class AdmobAd : MonoBehaviour
         public void Show(Action onRewarded)
         {
             this.onRewarded = onRewarded;
-            if (RewardBasedVideoAd.Instance.IsLoaded())
-            {
-                showOnLoad = false;
-                RewardBasedVideoAd.Instance.Show();
-            }
-            else
+            if (!RewardBasedVideoAd.Instance.IsLoaded())
             {
                 LoadAd(true);
+                return;
             }
+            showOnLoad = false;
+            RewardBasedVideoAd.Instance.Show();
         }
 
         void LoadAd(bool show)
@@ -372,9 +264,7 @@ public class AdmobAd : MonoBehaviour
             RewardBasedVideoAd.Instance.LoadAd(Request, id);
         }
     }
-    #endregion
 
-    #region Native ad
     /// <summary>
     /// A unified native ad, loaded on request; its assets are for the screen that asked.
     /// </summary>
@@ -390,14 +280,7 @@ public class AdmobAd : MonoBehaviour
         public void Load()
         {
             AdLoader loader = new AdLoader.Builder(id).ForUnifiedNativeAd().Build();
-            loader.OnUnifiedNativeAdLoaded += (sender, args) =>
-            {
-                Debug.Log("Native ad loaded: " + args.nativeAd.GetHeadlineText());
-            };
-            loader.OnAdFailedToLoad += (sender, args) =>
-            {
-                Debug.Log("Native ad failed to load: " + args.Message);
-            };
+            loader.OnUnifiedNativeAdLoaded += (sender, args) => Debug.Log("Native ad loaded: " + args.nativeAd.GetHeadlineText());
             loader.LoadAd(Request);
         }
     }

@@ -58,8 +58,7 @@ namespace Tests
             Do("UI_MENU.btnLeft");
             Assert.Contains("txtBuy: LEVEL 2", Screen());
             Do("UI_MENU.btnBuy");
-            var a = Find("UI_MENU.animatorLevelRestricted").GetComponent<Animator>();
-            Assert.Equal("level_restricted", typeof(Animator).GetField("state", (System.Reflection.BindingFlags)36).GetValue(a));
+            Assert.Equal("level_restricted", Find("UI_MENU.animatorLevelRestricted").GetComponent<Animator>().playedState);
             Assert.False(CARS.CarGet(20));
         }
 

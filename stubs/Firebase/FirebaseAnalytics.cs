@@ -8,48 +8,13 @@ namespace Firebase.Analytics
 {
     public class Parameter
     {
-        public Parameter(string parameterName, string parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
+        internal readonly string text;
 
-        public Parameter(string parameterName, long parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
+        public Parameter(string parameterName, string parameterValue) => text = parameterName + "=" + parameterValue;
 
-        public Parameter(string parameterName, double parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
+        public Parameter(string parameterName, long parameterValue) => text = parameterName + "=" + parameterValue;
 
-        public string Name { get; private set; }
-        public object Value { get; private set; }
-    }
-
-    /// <summary>
-    /// One event as it was logged: its name and its parameters by name (long, double or string).
-    /// </summary>
-    public sealed class LoggedEvent
-    {
-        public LoggedEvent(string name, Dictionary<string, object> parameters)
-        {
-            Name = name;
-            Parameters = parameters;
-        }
-
-        public string Name { get; private set; }
-        public Dictionary<string, object> Parameters { get; private set; }
-
-        public override string ToString()
-        {
-            if (Parameters.Count == 0)
-                return Name;
-            return Name + " {" + string.Join(", ", Parameters.Select(p => p.Key + "=" + System.Convert.ToString(p.Value, CultureInfo.InvariantCulture))) + "}";
-        }
+        public Parameter(string parameterName, double parameterValue) => text = parameterName + "=" + parameterValue.ToString(CultureInfo.InvariantCulture);
     }
 
     public static class FirebaseAnalytics
@@ -70,59 +35,27 @@ namespace Firebase.Analytics
         public const string UserPropertySignUpMethod = "sign_up_method";
 
         /// <summary>
-        /// Test hook: every event logged while collection was enabled, oldest first.
+        /// Test hook: every event logged while collection was enabled, oldest first, as printed:
+        /// "name {parameter=value, ...}".
         /// </summary>
-        public static readonly List<LoggedEvent> Logged = new List<LoggedEvent>();
+        public static readonly List<string> Logged = new List<string>();
 
         // Collection is on until the game turns it off, as in the real SDK.
         private static bool collectionEnabled = true;
 
-        public static void SetAnalyticsCollectionEnabled(bool enabled)
-        {
-            collectionEnabled = enabled;
-        }
+        public static void SetAnalyticsCollectionEnabled(bool enabled) => collectionEnabled = enabled;
 
-        public static void LogEvent(string name)
-        {
-            Record(name);
-        }
+        public static void LogEvent(string name, string parameterName, string parameterValue) => LogEvent(name, new Parameter(parameterName, parameterValue));
 
-        public static void LogEvent(string name, string parameterName, string parameterValue)
-        {
-            Record(name, new Parameter(parameterName, parameterValue));
-        }
+        public static void LogEvent(string name, string parameterName, long parameterValue) => LogEvent(name, new Parameter(parameterName, parameterValue));
 
-        public static void LogEvent(string name, string parameterName, long parameterValue)
-        {
-            Record(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, int parameterValue)
-        {
-            Record(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, double parameterValue)
-        {
-            Record(name, new Parameter(parameterName, parameterValue));
-        }
+        public static void LogEvent(string name, string parameterName, double parameterValue) => LogEvent(name, new Parameter(parameterName, parameterValue));
 
         public static void LogEvent(string name, params Parameter[] parameters)
         {
-            Record(name, parameters);
-        }
-
-        private static void Record(string name, params Parameter[] parameters)
-        {
             if (!collectionEnabled)
                 return;
-            Dictionary<string, object> values = new Dictionary<string, object>();
-            if (parameters != null)
-            {
-                foreach (Parameter p in parameters)
-                    values[p.Name] = p.Value;
-            }
-            LoggedEvent e = new LoggedEvent(name, values);
+            string e = parameters.Length == 0 ? name : name + " {" + string.Join(", ", parameters.Select(p => p.text)) + "}";
             lock (Logged)
                 Logged.Add(e);
             Debug.Log("[Firebase Analytics] " + e);

@@ -1,6 +1,5 @@
-// Stand-in for the Firebase Unity SDK core (Firebase.FirebaseApp, DependencyStatus, FirebaseException, Firebase.Extensions): every dependency is present here.
+// Stand-in for the Firebase Unity SDK core (Firebase, Firebase.Extensions, Firebase.DynamicLinks): every dependency is present here.
 using System;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -9,12 +8,6 @@ namespace Firebase
     public enum DependencyStatus
     {
         Available,
-        UnavailableDisabled,
-        UnavailableInvalid,
-        UnavailableMissing,
-        UnavailablePermission,
-        UnavailableUpdaterequired,
-        UnavailableUpdating,
         UnavailableOther
     }
 
@@ -23,41 +16,14 @@ namespace Firebase
     /// </summary>
     public class FirebaseException : Exception
     {
-        public FirebaseException(int errorCode, string message) : base(message)
+        public FirebaseException(string message) : base(message)
         {
-            ErrorCode = errorCode;
         }
-
-        public int ErrorCode { get; private set; }
     }
 
-    public sealed class FirebaseApp
+    public static class FirebaseApp
     {
-        private static FirebaseApp defaultInstance;
-
-        private FirebaseApp()
-        {
-        }
-
-        public static FirebaseApp DefaultInstance
-        {
-            get
-            {
-                if (defaultInstance == null)
-                    defaultInstance = new FirebaseApp();
-                return defaultInstance;
-            }
-        }
-
-        public string Name { get { return "__FIRAPP_DEFAULT"; } }
-
-        /// <summary>
-        /// Nothing to fix here: the stand-in services are always there.
-        /// </summary>
-        public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
-        {
-            return Task.FromResult(DependencyStatus.Available);
-        }
+        public static Task<DependencyStatus> CheckAndFixDependenciesAsync() => Task.FromResult(DependencyStatus.Available);
     }
 }
 
@@ -66,76 +32,16 @@ namespace Firebase.Extensions
     public static class TaskExtension
     {
         /// <summary>
-        /// Runs the continuation on the main thread: in the next frame of the frame loop.
+        /// Runs the continuation on the main thread: in the next frame after the task is done.
         /// </summary>
-        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
-        {
-            return task.ContinueWith(continuation, CancellationToken.None, TaskContinuationOptions.None, MainThreadScheduler.Instance);
-        }
-
         public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
         {
-            return task.ContinueWith(continuation, CancellationToken.None, TaskContinuationOptions.None, MainThreadScheduler.Instance);
-        }
-
-        public static Task<TResult> ContinueWithOnMainThread<TResult>(this Task task, Func<Task, TResult> continuation)
-        {
-            return task.ContinueWith(continuation, CancellationToken.None, TaskContinuationOptions.None, MainThreadScheduler.Instance);
-        }
-
-        public static Task<TResult> ContinueWithOnMainThread<T, TResult>(this Task<T> task, Func<Task<T>, TResult> continuation)
-        {
-            return task.ContinueWith(continuation, CancellationToken.None, TaskContinuationOptions.None, MainThreadScheduler.Instance);
-        }
-
-        /// <summary>
-        /// Runs each task it is given when the engine raises its next frame.
-        /// </summary>
-        private sealed class MainThreadScheduler : TaskScheduler
-        {
-            public static readonly MainThreadScheduler Instance = new MainThreadScheduler();
-
-            protected override void QueueTask(Task task)
-            {
-                Action handler = null;
-                handler = () =>
-                {
-                    Engine.OnFrame -= handler;
-                    TryExecuteTask(task);
-                };
-                Engine.OnFrame += handler;
-            }
-
-            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
-            {
-                return false;
-            }
-
-            protected override System.Collections.Generic.IEnumerable<Task> GetScheduledTasks()
-            {
-                return new Task[0];
-            }
+            return task.ContinueWith(t => Engine.NextFrame(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously);
         }
     }
 }
 
+// TextScript names it and uses nothing from it: no link ever opens the program here.
 namespace Firebase.DynamicLinks
 {
-    public sealed class ReceivedDynamicLink
-    {
-        public Uri Url { get; internal set; }
-    }
-
-    public sealed class ReceivedDynamicLinkEventArgs : EventArgs
-    {
-        public ReceivedDynamicLink ReceivedDynamicLink { get; internal set; }
-    }
-
-    /// <summary>
-    /// No link ever opens the program here, so DynamicLinkReceived is never raised.
-    /// </summary>
-    public static class DynamicLinks
-    {
-        public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived;
-    }
 }

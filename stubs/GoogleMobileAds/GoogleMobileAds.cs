@@ -7,55 +7,26 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        /// <summary>
-        /// Test hook: how many times each format was shown ("banner", "interstitial", "rewarded").
-        /// </summary>
+        /// <summary>Test hook: how many times each format was shown ("banner", "interstitial", "rewarded").</summary>
         public static readonly Dictionary<string, int> Shown = new Dictionary<string, int>();
 
-        /// <summary>
-        /// Test hook: the last request passed to any LoadAd (its Extras carry "npa").
-        /// </summary>
+        /// <summary>Test hook: the last request passed to any LoadAd (its Extras carry "npa").</summary>
         public static AdRequest LastRequest { get; internal set; }
 
-        /// <summary>
-        /// Test hook: the banners loaded and showing now.
-        /// </summary>
-        public static int VisibleBanners { get { return BannerView.visible.Count; } }
+        /// <summary>Test hook: the banners loaded and showing now.</summary>
+        public static int VisibleBanners => BannerView.visible.Count;
 
-        public static void Initialize(string appId)
-        {
-            Debug.Log("[Ads] initialized " + appId);
-        }
+        public static void Initialize(string appId) => Debug.Log("[Ads] initialized " + appId);
 
         internal static void CountShown(string format)
         {
-            int n;
-            Shown.TryGetValue(format, out n);
-            Shown[format] = n + 1;
+            Shown[format] = Shown.GetValueOrDefault(format) + 1;
             Debug.Log("[Ads] " + format + " shown");
-        }
-
-        /// <summary>
-        /// Runs the action once, when the engine raises its next frame.
-        /// </summary>
-        internal static void NextFrame(Action action)
-        {
-            Action handler = null;
-            handler = () =>
-            {
-                Engine.OnFrame -= handler;
-                action();
-            };
-            Engine.OnFrame += handler;
         }
     }
 
     public sealed class AdRequest
     {
-        private AdRequest()
-        {
-        }
-
         public Dictionary<string, string> Extras { get; private set; }
 
         public sealed class Builder
@@ -68,58 +39,26 @@ namespace GoogleMobileAds.Api
                 return this;
             }
 
-            public AdRequest Build()
-            {
-                return new AdRequest { Extras = new Dictionary<string, string>(extras) };
-            }
+            public AdRequest Build() => new AdRequest { Extras = new Dictionary<string, string>(extras) };
         }
     }
 
     public sealed class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize SmartBanner = new AdSize(-1, 50);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; private set; }
-        public int Height { get; private set; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition
-    {
-        Top,
-        Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
-        Center
-    }
-
-    public sealed class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; internal set; }
-    }
+    public enum AdPosition { Bottom }
 
     public sealed class Reward : EventArgs
     {
-        public string Type { get; internal set; }
-        public double Amount { get; internal set; }
     }
 
-    /// <summary>
-    /// What every ad format shares: the unit id, loading on the next frame, and the load events.
-    /// </summary>
+    /// <summary>What every format shares: loading on the next frame and the events. No load fails here.</summary>
     public abstract class AdBase
     {
         internal readonly string adUnitId;
         internal bool loaded;
-        internal bool loading;
         internal bool destroyed;
 
         internal AdBase(string adUnitId)
@@ -128,30 +67,17 @@ namespace GoogleMobileAds.Api
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        internal void Load(AdRequest request, string unitId)
+        public void LoadAd(AdRequest request)
         {
             MobileAds.LastRequest = request;
-            if (destroyed || loading)
-                return;
-            loading = true;
-            MobileAds.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
-                loading = false;
                 if (destroyed)
                     return;
-                if (string.IsNullOrEmpty(unitId) || request == null)
-                {
-                    if (OnAdFailedToLoad != null)
-                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Invalid request" });
-                    return;
-                }
                 loaded = true;
-                if (OnAdLoaded != null)
-                    OnAdLoaded(this, EventArgs.Empty);
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
                 Loaded();
             });
         }
@@ -160,22 +86,22 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        internal void RaiseOpening()
+        public bool IsLoaded() => loaded && !destroyed;
+
+        /// <summary>Opens the loaded ad and closes it at once; it must be loaded again to show again.</summary>
+        internal bool Open(string format)
         {
-            if (OnAdOpening != null)
-                OnAdOpening(this, EventArgs.Empty);
+            if (!IsLoaded())
+                return false;
+            loaded = false;
+            MobileAds.CountShown(format);
+            return true;
         }
 
-        internal void RaiseClosed()
-        {
-            if (OnAdClosed != null)
-                OnAdClosed(this, EventArgs.Empty);
-        }
+        internal void RaiseClosed() => OnAdClosed?.Invoke(this, EventArgs.Empty);
     }
 
-    /// <summary>
-    /// A banner shows as soon as it has loaded, until Hide (or Destroy).
-    /// </summary>
+    /// <summary>A banner shows as soon as it has loaded, until Hide (or Destroy).</summary>
     public sealed class BannerView : AdBase
     {
         internal static readonly HashSet<BannerView> visible = new HashSet<BannerView>();
@@ -186,35 +112,27 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        public void LoadAd(AdRequest request)
-        {
-            Load(request, adUnitId);
-        }
-
-        internal override void Loaded()
-        {
-            UpdateVisible();
-        }
+        internal override void Loaded() => Refresh();
 
         public void Show()
         {
             hidden = false;
-            UpdateVisible();
+            Refresh();
         }
 
         public void Hide()
         {
             hidden = true;
-            UpdateVisible();
+            Refresh();
         }
 
         public void Destroy()
         {
             destroyed = true;
-            UpdateVisible();
+            Refresh();
         }
 
-        private void UpdateVisible()
+        private void Refresh()
         {
             bool show = loaded && !hidden && !destroyed;
             if (show && visible.Add(this))
@@ -224,111 +142,47 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    /// <summary>
-    /// Show opens the loaded ad and closes it at once; it must be loaded again to show again.
-    /// </summary>
     public sealed class InterstitialAd : AdBase
     {
         public InterstitialAd(string adUnitId) : base(adUnitId)
         {
         }
 
-        public void LoadAd(AdRequest request)
-        {
-            Load(request, adUnitId);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded && !destroyed;
-        }
-
         public void Show()
         {
-            if (!IsLoaded())
-            {
-                Debug.Log("[Ads] interstitial is not ready yet");
-                return;
-            }
-            loaded = false;
-            MobileAds.CountShown("interstitial");
-            RaiseOpening();
-            RaiseClosed();
+            if (Open("interstitial"))
+                RaiseClosed();
         }
 
-        public void Destroy()
-        {
-            destroyed = true;
-        }
+        public void Destroy() => destroyed = true;
     }
 
-    /// <summary>
-    /// The one rewarded video: Show opens it, the user is rewarded, then it closes.
-    /// </summary>
+    /// <summary>The one rewarded video: Show opens it, the user is rewarded, then it closes.</summary>
     public sealed class RewardBasedVideoAd : AdBase
     {
-        private static RewardBasedVideoAd instance;
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
         private RewardBasedVideoAd() : base(null)
         {
         }
 
-        public static RewardBasedVideoAd Instance
-        {
-            get
-            {
-                if (instance == null)
-                    instance = new RewardBasedVideoAd();
-                return instance;
-            }
-        }
-
         public event EventHandler<Reward> OnAdRewarded;
 
-        public void LoadAd(AdRequest request, string adUnitId)
-        {
-            Load(request, adUnitId);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
+        public void LoadAd(AdRequest request, string adUnitId) => LoadAd(request);
 
         public void Show()
         {
-            if (!loaded)
-            {
-                Debug.Log("[Ads] rewarded video is not ready yet");
+            if (!Open("rewarded"))
                 return;
-            }
-            loaded = false;
-            MobileAds.CountShown("rewarded");
-            RaiseOpening();
-            if (OnAdRewarded != null)
-                OnAdRewarded(this, new Reward { Type = "Reward", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             RaiseClosed();
         }
     }
 
-    /// <summary>
-    /// A native ad as AdLoader delivers it. Its assets are blank here.
-    /// </summary>
+    /// <summary>A native ad as AdLoader delivers it; its assets are blank.</summary>
     public sealed class UnifiedNativeAd
     {
-        internal UnifiedNativeAd()
-        {
-        }
-
-        public string GetHeadlineText()
-        {
-            return "Stand-in ad";
-        }
-
-        public Texture2D GetIconTexture()
-        {
-            return new Texture2D(64, 64);
-        }
+        public string GetHeadlineText() => "Stand-in ad";
     }
 
     public sealed class UnifiedNativeAdEventArgs : EventArgs
@@ -344,6 +198,8 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<UnifiedNativeAdEventArgs> OnUnifiedNativeAdLoaded;
 
+        internal override void Loaded() => OnUnifiedNativeAdLoaded?.Invoke(this, new UnifiedNativeAdEventArgs { nativeAd = new UnifiedNativeAd() });
+
         public sealed class Builder
         {
             private readonly string adUnitId;
@@ -353,67 +209,24 @@ namespace GoogleMobileAds.Api
                 this.adUnitId = adUnitId;
             }
 
-            public Builder ForUnifiedNativeAd()
-            {
-                return this;
-            }
+            public Builder ForUnifiedNativeAd() => this;
 
-            public AdLoader Build()
-            {
-                return new AdLoader(adUnitId);
-            }
-        }
-
-        public void LoadAd(AdRequest request)
-        {
-            Load(request, adUnitId);
-        }
-
-        internal override void Loaded()
-        {
-            loaded = false;
-            if (OnUnifiedNativeAdLoaded != null)
-                OnUnifiedNativeAdLoaded(this, new UnifiedNativeAdEventArgs { nativeAd = new UnifiedNativeAd() });
+            public AdLoader Build() => new AdLoader(adUnitId);
         }
     }
 
-    /// <summary>
-    /// The older app-install native format; no loader gives one here.
-    /// </summary>
+    /// <summary>The older native formats; no loader gives one here.</summary>
     public sealed class NativeAppInstallAd
     {
-        private NativeAppInstallAd()
-        {
-        }
+        public Texture2D GetIconTexture() => null;
 
-        public Texture2D GetIconTexture()
-        {
-            return new Texture2D(64, 64);
-        }
-
-        public bool RegisterIconImageGameObject(GameObject gameObject)
-        {
-            return gameObject != null;
-        }
+        public bool RegisterIconImageGameObject(GameObject gameObject) => true;
     }
 
-    /// <summary>
-    /// The older content native format; no loader gives one here.
-    /// </summary>
     public sealed class NativeContentAd
     {
-        private NativeContentAd()
-        {
-        }
+        public Texture2D GetAdChoicesLogoTexture() => null;
 
-        public Texture2D GetAdChoicesLogoTexture()
-        {
-            return new Texture2D(16, 16);
-        }
-
-        public bool RegisterAdChoicesLogoGameObject(GameObject gameObject)
-        {
-            return gameObject != null;
-        }
+        public bool RegisterAdChoicesLogoGameObject(GameObject gameObject) => true;
     }
 }

@@ -13,53 +13,23 @@ namespace Google
 
     public class GoogleSignInUser
     {
-        public string DisplayName { get; internal set; }
-        public string Email { get; internal set; }
         public string IdToken { get; internal set; }
-        public string UserId { get; internal set; }
     }
 
     public class GoogleSignIn
     {
-        private static GoogleSignIn defaultInstance;
-
-        private GoogleSignIn()
-        {
-        }
-
         public static GoogleSignInConfiguration Configuration { get; set; }
 
-        public static GoogleSignIn DefaultInstance
-        {
-            get
-            {
-                if (defaultInstance == null)
-                    defaultInstance = new GoogleSignIn();
-                return defaultInstance;
-            }
-        }
+        public static GoogleSignIn DefaultInstance { get; } = new GoogleSignIn();
 
         /// <summary>
-        /// The account picker is not shown: the stand-in user is signed in. The id token and the email
-        /// are given only when the configuration asks for them, as the real plugin does.
+        /// The account picker is not shown: the stand-in user is signed in. The id token is given
+        /// only when the configuration asks for it, as the real plugin does.
         /// </summary>
         public Task<GoogleSignInUser> SignIn()
         {
-            GoogleSignInConfiguration config = Configuration ?? new GoogleSignInConfiguration();
-            GoogleSignInUser user = new GoogleSignInUser
-            {
-                DisplayName = "Google User",
-                UserId = "google-standin-user-1",
-                Email = config.RequestEmail ? "google.user@example.com" : null,
-                IdToken = config.RequestIdToken ? "google-standin-id-token-1" : null
-            };
-            Debug.Log("[Google Sign-In] signed in " + user.DisplayName);
-            return Task.FromResult(user);
-        }
-
-        public void SignOut()
-        {
-            Debug.Log("[Google Sign-In] signed out");
+            Debug.Log("[Google Sign-In] signed in the stand-in user");
+            return Task.FromResult(new GoogleSignInUser { IdToken = Configuration?.RequestIdToken == true ? "google-standin-id-token" : null });
         }
     }
 }

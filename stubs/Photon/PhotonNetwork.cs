@@ -134,7 +134,7 @@ public static class PhotonNetwork
     static bool Later(Action action)
     {
         int queuedIn = session;
-        Engine.AtNextFrame(() =>
+        Engine.NextFrame(() =>
         {
             if (session == queuedIn)
                 action();

@@ -94,18 +94,7 @@ namespace UnityEngine.Purchasing
         /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            NextFrame(() => listener.OnInitialized(new Controller { listener = listener, products = builder.products }, null));
-        }
-
-        private static void NextFrame(Action action)
-        {
-            Action handler = null;
-            handler = () =>
-            {
-                Engine.OnFrame -= handler;
-                action();
-            };
-            Engine.OnFrame += handler;
+            Engine.NextFrame(() => listener.OnInitialized(new Controller { listener = listener, products = builder.products }, null));
         }
 
         private sealed class Controller : IStoreController
@@ -122,7 +111,7 @@ namespace UnityEngine.Purchasing
                 Product product = products.WithID(productId);
                 bool paid = nextPurchasePaid;
                 nextPurchasePaid = false;
-                NextFrame(() =>
+                Engine.NextFrame(() =>
                 {
                     Debug.Log("[IAP] purchase of " + productId + (paid ? " paid" : " failed: payment declined"));
                     if (paid)

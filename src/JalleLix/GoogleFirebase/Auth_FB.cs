@@ -25,65 +25,22 @@ namespace JalleLix.GoogleFirebase
         /// </summary>
         public class AuthResults
         {
-            public FirebaseUser User
-            {
-                get
-                {
-                    return Auth.CurrentUser;
-                }
-            }
+            public FirebaseUser User => Auth.CurrentUser;
 
-            public bool SignedIn
-            {
-                get
-                {
-                    return User != null;
-                }
-            }
+            public bool SignedIn => User != null;
+
+            public IEnumerable<IUserInfo> ProviderData => SignedIn ? User.ProviderData : new IUserInfo[0];
 
             /// <summary>
             /// The user's email and those its providers know, each once.
             /// </summary>
-            public List<string> Email
-            {
-                get
-                {
-                    List<string> list = new List<string>();
-                    if (!SignedIn) return list;
-                    list.Add(User.Email);
-                    list.AddRange(User.ProviderData.Select(x => x.Email));
-                    return list.Where(x => !string.IsNullOrEmpty(x)).Distinct().ToList();
-                }
-            }
+            public List<string> Email => ProviderData.Select(x => x.Email).Prepend(User?.Email).Where(x => !string.IsNullOrEmpty(x)).Distinct().ToList();
 
             /// <summary>
             /// The providers the user signs in with, in the order Firebase lists them.
             /// </summary>
-            public List<AuthProvider> Providers
-            {
-                get
-                {
-                    List<AuthProvider> list = new List<AuthProvider>();
-                    foreach (var info in ProviderData)
-                    {
-                        if (providerIds.ContainsKey(info.ProviderId)) list.Add(providerIds[info.ProviderId]);
-                    }
-                    return list;
-                }
-            }
-
-            public IEnumerable<IUserInfo> ProviderData
-            {
-                get
-                {
-                    return SignedIn ? User.ProviderData : new IUserInfo[0];
-                }
-            }
+            public List<AuthProvider> Providers => ProviderData.Where(x => providerIds.ContainsKey(x.ProviderId)).Select(x => providerIds[x.ProviderId]).ToList();
         }
-
-        #region Const
-        private const string twitterProviderId = "twitter.com";
-        private const uint phoneAutoVerifyTimeOut = 60 * 1000;
 
         private static readonly Dictionary<string, AuthProvider> providerIds = new Dictionary<string, AuthProvider>()
         {
@@ -94,60 +51,32 @@ namespace JalleLix.GoogleFirebase
             { "phone", AuthProvider.PHONE },
             { "playgames.google.com", AuthProvider.GOOGLE_PLAY },
         };
-        #endregion
 
         public static AuthResults Results { get; } = new AuthResults();
 
-        static FirebaseAuth Auth
-        {
-            get
-            {
-                return FirebaseAuth.DefaultInstance;
-            }
-        }
+        static FirebaseAuth Auth => FirebaseAuth.DefaultInstance;
 
         /// <summary>
         /// Id of the phone verification in progress, from the sent code until the next send.
         /// </summary>
         static string phoneVerificationId;
 
-        #region Init
         /// <summary>
         /// Called by the Firebase start-up with the project's web client, which Google sign-in asks
         /// for the id token.
         /// </summary>
         public static void Init(string googleWebClientId)
         {
-            GoogleSignIn.Configuration = new GoogleSignInConfiguration()
-            {
-                WebClientId = googleWebClientId,
-                RequestIdToken = true,
-                RequestEmail = true
-            };
+            GoogleSignIn.Configuration = new GoogleSignInConfiguration() { WebClientId = googleWebClientId, RequestIdToken = true, RequestEmail = true };
             PlayGamesPlatform.Activate();
         }
-        #endregion
 
-        #region Email
-        public static void EmailRegistrate(string email, string password)
-        {
-            SignIn(Auth.CreateUserWithEmailAndPasswordAsync(email, password), "Email sign-up");
-        }
+        public static void EmailRegistrate(string email, string password) => SignIn(Auth.CreateUserWithEmailAndPasswordAsync(email, password), "Email sign-up");
 
-        public static void EmailAuth(string email, string password)
-        {
-            SignIn(Auth.SignInWithEmailAndPasswordAsync(email, password), "Email");
-        }
-        #endregion
+        public static void EmailAuth(string email, string password) => SignIn(Auth.SignInWithEmailAndPasswordAsync(email, password), "Email");
 
-        #region Anonymous
-        public static void AnonymousAuth()
-        {
-            SignIn(Auth.SignInAnonymouslyAsync(), "Anonymous");
-        }
-        #endregion
+        public static void AnonymousAuth() => SignIn(Auth.SignInAnonymouslyAsync(), "Anonymous");
 
-        #region Google
         /// <summary>
         /// The Google account is picked first; its id token then signs in to Firebase.
         /// </summary>
@@ -155,15 +84,10 @@ namespace JalleLix.GoogleFirebase
         {
             GoogleSignIn.DefaultInstance.SignIn().ContinueWithOnMainThread(task =>
             {
-                if (!Succeeded(task, "Google")) return;
-
-                Credential credential = GoogleAuthProvider.GetCredential(task.Result.IdToken, null);
-                SignIn(Auth.SignInWithCredentialAsync(credential), "Google");
+                if (Succeeded(task, "Google")) SignIn(Auth.SignInWithCredentialAsync(GoogleAuthProvider.GetCredential(task.Result.IdToken, null)), "Google");
             });
         }
-        #endregion
 
-        #region Facebook
         /// <summary>
         /// The Facebook SDK is started on the first use, then the player logs in and the access
         /// token signs in to Firebase.
@@ -173,54 +97,39 @@ namespace JalleLix.GoogleFirebase
             if (FB.IsInitialized)
             {
                 FacebookLogin();
+                return;
             }
-            else
+            FB.Init(() =>
             {
-                FB.Init(() =>
-                {
-                    FB.ActivateApp();
-                    FacebookLogin();
-                });
-            }
+                FB.ActivateApp();
+                FacebookLogin();
+            });
         }
 
         static void FacebookLogin()
         {
             FB.LogInWithReadPermissions(new List<string>() { "public_profile", "email" }, result =>
             {
-                if (result.Cancelled)
-                {
-                    Debug.Log("Facebook sign-in canceled.");
-                    return;
-                }
-                if (!string.IsNullOrEmpty(result.Error))
-                {
-                    Debug.LogError("Facebook sign-in failed: " + result.Error);
-                    return;
-                }
-
-                Credential credential = FacebookAuthProvider.GetCredential(result.AccessToken.TokenString);
-                SignIn(Auth.SignInWithCredentialAsync(credential), "Facebook");
+                if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
+                    Debug.Log("Facebook sign-in failed: " + result.Error);
+                else
+                    SignIn(Auth.SignInWithCredentialAsync(FacebookAuthProvider.GetCredential(result.AccessToken.TokenString)), "Facebook");
             });
         }
-        #endregion
 
-        #region Twitter
         /// <summary>
         /// Firebase's own provider flow signs in to Twitter.
         /// </summary>
         public static void TwitterAuth()
         {
             FederatedOAuthProvider provider = new FederatedOAuthProvider();
-            provider.SetProviderData(new FederatedOAuthProviderData() { ProviderId = twitterProviderId });
+            provider.SetProviderData(new FederatedOAuthProviderData() { ProviderId = "twitter.com" });
             Auth.SignInWithProviderAsync(provider).ContinueWithOnMainThread(task =>
             {
                 if (Succeeded(task, "Twitter")) Debug.Log("Twitter signed in: " + task.Result.User.UserId);
             });
         }
-        #endregion
 
-        #region Google Play
         /// <summary>
         /// The player signs in to Google Play Games; its server auth code then signs in to
         /// Firebase.
@@ -229,19 +138,11 @@ namespace JalleLix.GoogleFirebase
         {
             PlayGamesPlatform.Instance.Authenticate(success =>
             {
-                if (!success)
-                {
-                    Debug.LogError("Google Play sign-in failed.");
-                    return;
-                }
-
-                Credential credential = PlayGamesAuthProvider.GetCredential(PlayGamesPlatform.Instance.GetServerAuthCode());
-                SignIn(Auth.SignInWithCredentialAsync(credential), "Google Play");
+                if (success) SignIn(Auth.SignInWithCredentialAsync(PlayGamesAuthProvider.GetCredential(PlayGamesPlatform.Instance.GetServerAuthCode())), "Google Play");
+                else Debug.LogError("Google Play sign-in failed.");
             });
         }
-        #endregion
 
-        #region Phone
         /// <summary>
         /// Sends the code by SMS. onCodeStep(true) opens the code entry once the code is sent,
         /// onCodeStep(false) keeps the number entry when the number is refused. A phone that is
@@ -249,12 +150,8 @@ namespace JalleLix.GoogleFirebase
         /// </summary>
         public static void PhoneNumberSend(string phoneNumber, Action<bool> onCodeStep)
         {
-            PhoneAuthProvider provider = PhoneAuthProvider.GetInstance(Auth);
-            provider.VerifyPhoneNumber(phoneNumber, phoneAutoVerifyTimeOut, null,
-                verificationCompleted: credential =>
-                {
-                    SignIn(Auth.SignInWithCredentialAsync(credential), "Phone");
-                },
+            PhoneAuthProvider.GetInstance(Auth).VerifyPhoneNumber(phoneNumber, 60 * 1000, null,
+                verificationCompleted: credential => SignIn(Auth.SignInWithCredentialAsync(credential), "Phone"),
                 verificationFailed: error =>
                 {
                     Debug.LogError("Phone verification failed: " + error);
@@ -266,48 +163,17 @@ namespace JalleLix.GoogleFirebase
                     Debug.Log("Phone verification code sent.");
                     onCodeStep(true);
                 },
-                codeAutoRetrievalTimeOut: id =>
-                {
-                    phoneVerificationId = id;
-                });
+                codeAutoRetrievalTimeOut: id => phoneVerificationId = id);
         }
 
         /// <summary>
         /// Signs in with the code of the last SMS sent.
         /// </summary>
-        public static void PhoneNumberVerify(string code)
-        {
-            Credential credential = PhoneAuthProvider.GetInstance(Auth).GetCredential(phoneVerificationId, code);
-            SignIn(Auth.SignInWithCredentialAsync(credential), "Phone");
-        }
-        #endregion
+        public static void PhoneNumberVerify(string code) => SignIn(Auth.SignInWithCredentialAsync(PhoneAuthProvider.GetInstance(Auth).GetCredential(phoneVerificationId, code)), "Phone");
 
-        #region Sign out
-        public static void SignOut()
-        {
-            Auth.SignOut();
-        }
-        #endregion
+        public static void SignOut() => Auth.SignOut();
 
-        #region Service
-        public static string GetAuthProvider(AuthProvider provider)
-        {
-            switch (provider)
-            {
-                case AuthProvider.EMAIL:
-                    return "Email";
-                case AuthProvider.GOOGLE:
-                    return "Google";
-                case AuthProvider.FACEBOOK:
-                    return "Facebook";
-                case AuthProvider.TWITTER:
-                    return "Twitter";
-                case AuthProvider.PHONE:
-                    return "Phone";
-                default:
-                    return "Google Play";
-            }
-        }
+        public static string GetAuthProvider(AuthProvider provider) => new[] { "Email", "Google", "Facebook", "Twitter", "Phone", "Google Play" }[(int)provider];
 
         static void SignIn(Task<FirebaseUser> task, string method)
         {
@@ -322,18 +188,9 @@ namespace JalleLix.GoogleFirebase
         /// </summary>
         static bool Succeeded(Task task, string method)
         {
-            if (task.IsCanceled)
-            {
-                Debug.Log(method + " sign-in canceled.");
-                return false;
-            }
-            if (task.IsFaulted)
-            {
-                Debug.LogError(method + " sign-in failed: " + task.Exception.GetBaseException().Message);
-                return false;
-            }
-            return true;
+            if (task.IsCompletedSuccessfully) return true;
+            Debug.LogError(method + " sign-in failed: " + (task.IsCanceled ? "canceled" : task.Exception.GetBaseException().Message));
+            return false;
         }
-        #endregion
     }
 }

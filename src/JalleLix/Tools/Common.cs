@@ -49,9 +49,9 @@ namespace JalleLix.Tools
 
         /// <summary>
         /// Address of the IP info service, answering a GET with the JSON of IpInfo (as
-        /// ipinfo.io/json does). Set by the scene or the host.
+        /// ipinfo.io/json does): a server on this machine unless set.
         /// </summary>
-        public static string IpInfoUrl = string.Empty;
+        public static string IpInfoUrl = "http://127.0.0.1:8765/json";
 
         /// <summary>
         /// Asks the service and waits for the answer. A failed request is logged and gives a blank

@@ -32,9 +32,6 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts' messages and coroutines, logged and passed over as Unity does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>Raised once every frame, after Update: work that a stand-in does "on the next frame".</summary>
-        public static event Action OnFrame;
-
         internal static bool BuildingAsset { get; private set; }
 
         /// <summary>Where the saved game (PlayerPrefs) and the asset bundles are.</summary>
@@ -56,7 +53,6 @@ namespace UnityEngine
             nextFrame.Clear();
             invokes.Clear();
             Exceptions.Clear();
-            OnFrame = null;
             Time.time = Time.realtimeSinceStartup = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
@@ -100,7 +96,8 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => !g.destroyed);
 
-        internal static void AtNextFrame(Action action) => nextFrame.Add(action);
+        /// <summary>Runs the action once, at the start of the next frame.</summary>
+        public static void NextFrame(Action action) => nextFrame.Add(action);
 
         #region Messages
         internal static MethodInfo FindMethod(Type type, string name, int argCount)
@@ -418,7 +415,6 @@ namespace UnityEngine
             CallAll("Update");
             ResumeCoroutines(Phase.Update);
             RunInvokes();
-            OnFrame?.Invoke();
             CallAll("LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
 

@@ -53,7 +53,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string name)
         {
             var op = new AsyncOperation();
-            Engine.AtNextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 LoadNow(name);
                 op.Complete();

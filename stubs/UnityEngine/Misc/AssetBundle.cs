@@ -270,14 +270,13 @@ namespace UnityEngine
         internal AssetBundleCreateRequest(string path)
         {
             this.path = path;
-            Engine.OnFrame += Load;
+            Engine.NextFrame(Load);
         }
 
         public AssetBundle assetBundle => bundle;
 
         private void Load()
         {
-            Engine.OnFrame -= Load;
             bundle = AssetBundle.LoadFromFile(path);
             Complete();
         }

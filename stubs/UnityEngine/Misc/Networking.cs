@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Networking's UnityWebRequest and the older WWW: a real HTTP GET, run in
-// the background and finished at the end of the frame it was sent in (waiting for it there), so runs
+// the background and finished on the next frame (waiting for it there), so runs
 // are repeatable.
 using System;
 using System.Net.Http;
@@ -40,12 +40,11 @@ namespace UnityEngine.Networking
         {
             this.request = request;
             this.task = task;
-            Engine.OnFrame += Finish;
+            Engine.NextFrame(Finish);
         }
 
         private void Finish()
         {
-            Engine.OnFrame -= Finish;
             request.Finish(task.Result);
             Complete();
         }

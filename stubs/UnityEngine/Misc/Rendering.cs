@@ -115,14 +115,14 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         [NonSerialized] public float speed = 1f;
-        [NonSerialized] private string state;
-
         /// <summary>
-        /// Only records the state asked for; there are no clips to run.
+        /// The state last played: there are no clips to run, so it is only recorded.
         /// </summary>
+        public string playedState { get; private set; }
+
         public void Play(string stateName)
         {
-            state = stateName;
+            playedState = stateName;
         }
     }
 }

@@ -94,8 +94,6 @@ namespace Player
                 slider.value = Parse(value);
             else if (target.GetComponent<Toggle>() is Toggle toggle)
                 toggle.isOn = value == "on" || value == "true" || value == "1";
-            else if (target.GetComponent<TMP_InputField>() is TMP_InputField tmpInput)
-                tmpInput.text = value;
             else if (target.GetComponent<InputField>() is InputField input)
                 input.text = value;
             else if (target.GetComponent<UnityEngine.UI.Extensions.ColorPicker.ColorPickerControl>() is var picker && picker != null)

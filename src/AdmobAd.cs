@@ -34,7 +34,6 @@ public class AdmobAd : MonoBehaviour
 
     #region Singleton
     private static AdmobAd _main;
-    public static AdmobAd main => _main;
 
     /// <summary>
     /// Only the first instance starts the ads; a duplicate removes only this component. The units

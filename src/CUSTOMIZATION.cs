@@ -43,7 +43,6 @@ public class CUSTOMIZATION : MonoBehaviour
         public int Key { get { return key; } }
         public Points Price { get { return price; } }
         public bool ChangeColor { get { return changeColor; } }
-        public bool IsLoaded { get { return texture != null; } }
 
         /// <summary>
         /// Loaded from the vinyls bundle on first use; null for key 0 (no vinyl).
@@ -52,15 +51,14 @@ public class CUSTOMIZATION : MonoBehaviour
         {
             get
             {
-                if (key != 0 && texture == null)
-                    Load();
+                Load();
                 return texture;
             }
         }
 
         public void Load()
         {
-            if (key == 0)
+            if (key == 0 || texture != null)
                 return;
             texture = ASSETBUNDLES.LoadAsset<Texture>(ASSETBUNDLES.KeyVinyls, VinylPath(key));
         }
@@ -119,7 +117,7 @@ public class CUSTOMIZATION : MonoBehaviour
         /// </summary>
         public void LoadVinyls()
         {
-            items.ForEach(x => { if (!x.IsLoaded) x.Load(); });
+            items.ForEach(x => x.Load());
         }
 
         /// <summary>

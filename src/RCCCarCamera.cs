@@ -49,16 +49,12 @@ public class RCCCarCamera : MonoBehaviour
     [SerializeField] private float autoChangeTime = 5f;  // Seconds on each car
     Coroutine autoChangeCo;
 
-    float defaultDistance;
-    float defaultHeight;
-    float defaultAngle;
-
     /// <summary>
     /// The view the scene gives, used when the car has no camera settings of its own.
     /// </summary>
-    public float DefaultDistance { get { return defaultDistance; } }
-    public float DefaultHeight { get { return defaultHeight; } }
-    public float DefaultAngle { get { return defaultAngle; } }
+    public float DefaultDistance { get; private set; }
+    public float DefaultHeight { get; private set; }
+    public float DefaultAngle { get; private set; }
     #endregion
 
     #region MAIN METHODS
@@ -66,9 +62,9 @@ public class RCCCarCamera : MonoBehaviour
     {
         if (!_instance) _instance = this; else { Destroy(this); return; }
 
-        defaultDistance = distance;
-        defaultHeight = height;
-        defaultAngle = angle;
+        DefaultDistance = distance;
+        DefaultHeight = height;
+        DefaultAngle = angle;
     }
 
     /// <summary>
@@ -92,15 +88,14 @@ public class RCCCarCamera : MonoBehaviour
     /// </summary>
     public void AutoChangeCameraTarget()
     {
-        if (autoChangeCo != null)
-            StopCoroutine(autoChangeCo);
+        StopAutoChange();
 
         autoChangeCo = StartCoroutine(AutoChangeCameraTargetNumerator());
     }
 
     IEnumerator AutoChangeCameraTargetNumerator()
     {
-        if (Targets.FindIndex(x => playerCar && x == playerCar.gameObject) < 0)
+        if (!playerCar || !GameInit.main.targets.Contains(playerCar.gameObject))
             ChangeTarget(1);
 
         while (true)
@@ -137,7 +132,7 @@ public class RCCCarCamera : MonoBehaviour
     /// </summary>
     void ChangeTarget(int step)
     {
-        List<GameObject> targets = Targets;
+        List<GameObject> targets = GameInit.main.targets;
 
         if (targets.Count == 0)
             return;
@@ -151,17 +146,6 @@ public class RCCCarCamera : MonoBehaviour
         index = (int)Mathf.Repeat(index + step, targets.Count);
 
         playerCar = targets[index].transform;
-    }
-
-    /// <summary>
-    /// The cars still in the match.
-    /// </summary>
-    List<GameObject> Targets
-    {
-        get
-        {
-            return GameInit.main.targets.FindAll(x => x && x.tag == "Player");
-        }
     }
 
     void LateUpdate()

@@ -84,10 +84,6 @@ public class RCCCarControllerV2 : MonoBehaviour
     /// Metres driven by this car in the match.
     /// </summary>
     public float DistanceMoved;
-    /// <summary>
-    /// The player who hit this car last, who gets the kill.
-    /// </summary>
-    InfoPlayer lastAttacker;
     bool isCrashed;
 
     [Header("MARKER")]
@@ -124,7 +120,7 @@ public class RCCCarControllerV2 : MonoBehaviour
     {
         get
         {
-            return !Game.IsOnline || !photonView || photonView.isMine;
+            return !Game.IsOnline || photonView.isMine;
         }
     }
 
@@ -132,7 +128,7 @@ public class RCCCarControllerV2 : MonoBehaviour
     {
         get
         {
-            return GameInit.main && GameInit.main.playerController == this;
+            return GameInit.main.playerController == this;
         }
     }
 
@@ -140,7 +136,7 @@ public class RCCCarControllerV2 : MonoBehaviour
     {
         get
         {
-            return finishedMatch && finishedMatch == GameInit.main;
+            return finishedMatch == GameInit.main;
         }
     }
     #endregion
@@ -256,7 +252,7 @@ public class RCCCarControllerV2 : MonoBehaviour
         float dt = Time.deltaTime;
         float velocity = speed / 3.6f;
 
-        if (rigid && rigid.isKinematic)
+        if (rigid.isKinematic)
         {
             velocity = 0f;
         }
@@ -285,8 +281,8 @@ public class RCCCarControllerV2 : MonoBehaviour
         // A remote car's wheels are turned by its PlayerSync.
         if (IsLocal)
         {
-            if (FrontLeftWheelCollider) FrontLeftWheelCollider.steerAngle = steerInput * steerAngle;
-            if (FrontRightWheelCollider) FrontRightWheelCollider.steerAngle = steerInput * steerAngle;
+            FrontLeftWheelCollider.steerAngle = steerInput * steerAngle;
+            FrontRightWheelCollider.steerAngle = steerInput * steerAngle;
         }
 
         Gearbox();
@@ -345,16 +341,16 @@ public class RCCCarControllerV2 : MonoBehaviour
         aiTarget = null;
 
         float damage = Mathf.Min(health, collision.relativeVelocity.magnitude * damageMultiplier);
+        InfoPlayer attacker = other.playerData.player;
 
         health -= damage;
-        other.playerData.player.damage += Mathf.RoundToInt(damage);
-        lastAttacker = other.playerData.player;
+        attacker.damage += Mathf.RoundToInt(damage);
 
         if (enableBar) RefreshHealth();
 
         if (health <= 0)
         {
-            lastAttacker.Kills++;
+            attacker.Kills++;
             CarCrash();
         }
     }
@@ -406,7 +402,7 @@ public class RCCCarControllerV2 : MonoBehaviour
         if (engineSound) engineSound.Stop();
         if (skidSound) skidSound.Stop();
         if (carUI) carUI.Destroy();
-        if (rigid) rigid.isKinematic = true;
+        rigid.isKinematic = true;
 
         // GameInit keeps only cars tagged Player, so the next RefreshTargets leaves this one out.
         gameObject.tag = "Untagged";

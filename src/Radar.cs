@@ -24,7 +24,6 @@ public class Radar : MonoBehaviour
     /// </summary>
     class Target
     {
-        public InfoPlayer player;
         public Transform transform;
         public Image mark;
         public bool isPlayer;
@@ -55,7 +54,7 @@ public class Radar : MonoBehaviour
         mark.gameObject.SetActive(true);
         mark.color = player.Color;
 
-        targets.Add(new Target() { player = player, transform = target, mark = mark, isPlayer = isPlayer });
+        targets.Add(new Target() { transform = target, mark = mark, isPlayer = isPlayer });
     }
 
     public void DestroyTarget(Transform target)
@@ -79,8 +78,6 @@ public class Radar : MonoBehaviour
         {
             if (!target.transform)
                 continue;
-
-            target.mark.color = target.player.Color;
 
             Vector3 local = player.transform.InverseTransformPoint(target.transform.position);
             Vector3 position = new Vector3(local.x, local.z, 0) / range * radius;

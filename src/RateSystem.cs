@@ -49,12 +49,12 @@ public class RateSystem : MonoBehaviour
     /// </summary>
     public static void OpenAppInMarket()
     {
-        switch (Application.platform)
+        switch (VersionController.Platform)
         {
-            case RuntimePlatform.Android:
+            case VersionController.Platforms.ANDROID:
                 Application.OpenURL("market://details?id=" + Application.identifier);
                 break;
-            case RuntimePlatform.IPhonePlayer:
+            case VersionController.Platforms.IOS:
                 Application.OpenURL("itms-apps://itunes.apple.com/app/id" + CORE.AppSettings.AppleID);
                 break;
             default:

@@ -82,8 +82,6 @@ public class UI_GAME_SETTINGS : MonoBehaviour
     /// </summary>
     public static void Show()
     {
-        if (!main) return;
-
         UI_GAME.Pause(false);
         main.pnlMain.Show();
         RCCCarCamera.instance.cameraPosition = RCCCarCamera.CameraPosition.FOLLOW_TARGET;
@@ -94,8 +92,6 @@ public class UI_GAME_SETTINGS : MonoBehaviour
     /// </summary>
     public static void Hide()
     {
-        if (!main) return;
-
         main.pnlMain.Hide();
         UI_GAME.Pause(true);
         RCCCarCamera.instance.cameraPosition = RCCCarCamera.CameraPosition.GAME_PAUSED;

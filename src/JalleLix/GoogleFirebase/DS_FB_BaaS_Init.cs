@@ -25,7 +25,6 @@ namespace JalleLix.GoogleFirebase
 
         #region Singleton
         private static DS_FB_BaaS_Init _main;
-        public static DS_FB_BaaS_Init main => _main;
 
         /// <summary>
         /// Only the first instance starts Firebase; a duplicate removes only this component.

@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions.ColorPicker;
 
 namespace Player
 {
@@ -96,7 +97,7 @@ namespace Player
                 toggle.isOn = value == "on" || value == "true" || value == "1";
             else if (target.GetComponent<InputField>() is InputField input)
                 input.text = value;
-            else if (target.GetComponent<UnityEngine.UI.Extensions.ColorPicker.ColorPickerControl>() is var picker && picker != null)
+            else if (target.GetComponent<ColorPickerControl>() is ColorPickerControl picker)
             {
                 ColorUtility.TryParseHtmlString(value, out Color color);
                 picker.CurrentColor = color;

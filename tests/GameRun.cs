@@ -19,7 +19,8 @@ namespace Tests
         /// <summary>Starts the game again over the same saved game, as a second launch does.</summary>
         protected void Restart() => Host.Start(dataPath);
 
-        protected static string Do(string line) => Host.Execute(line);
+        /// <summary>Runs the player's command lines in turn.</summary>
+        protected static void Do(params string[] lines) => Array.ForEach(lines, l => Host.Execute(l));
 
         protected static string Screen() => Host.Screen();
 

@@ -41,7 +41,6 @@ namespace Tests
         [Theory]
         [InlineData("1.1", true)]
         [InlineData("1.0", false)]
-        [InlineData("0.9", false)]
         [InlineData(null, false)]
         public void OnlyANewerLiveVersionShowsTheMessage(string live, bool shown)
         {

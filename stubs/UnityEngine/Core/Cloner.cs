@@ -14,15 +14,7 @@ namespace UnityEngine
         {
             if (original == null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             bool asset = Engine.BuildingAsset;
             GameObject root = CloneObject(source, map, asset);
@@ -53,7 +45,6 @@ namespace UnityEngine
         {
             var go = new GameObject(source.name, asset, source.transform.GetType());
             go.tag = source.tag;
-            go.layer = source.layer;
             go.SetActiveSilently(source.activeSelf);
             map[source] = go;
             map[source.transform] = go.transform;

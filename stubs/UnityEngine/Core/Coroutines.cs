@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: coroutine yield instructions and AsyncOperation.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -45,15 +44,12 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        private bool completedFlag;
-        public virtual bool isDone => completedFlag;
-        public virtual float progress => isDone ? 1f : 0f;
-        public event Action<AsyncOperation> completed;
+        public bool isDone { get; private set; }
+        public float progress => isDone ? 1f : 0f;
 
         protected internal void Complete()
         {
-            completedFlag = true;
-            completed?.Invoke(this);
+            isDone = true;
         }
     }
 }

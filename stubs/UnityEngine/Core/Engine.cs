@@ -53,7 +53,7 @@ namespace UnityEngine
             nextFrame.Clear();
             invokes.Clear();
             Exceptions.Clear();
-            Time.time = Time.realtimeSinceStartup = Time.fixedTime = 0f;
+            Time.time = Time.realtimeSinceStartup = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
@@ -87,14 +87,15 @@ namespace UnityEngine
                 building--;
             }
             foreach (GameObject go in objects.Skip(first).ToList())
-                if (!go.destroyed && go.activeInHierarchy)
+                if (go.activeInHierarchy)
                     foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
                         Wake(mb);
         }
 
         internal static void Register(GameObject go) => objects.Add(go);
 
-        internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => !g.destroyed);
+        /// <summary>A destroyed object leaves the list at once.</summary>
+        internal static IEnumerable<GameObject> LiveObjects() => objects;
 
         /// <summary>Runs the action once, at the start of the next frame.</summary>
         public static void NextFrame(Action action) => nextFrame.Add(action);
@@ -143,7 +144,7 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> Behaviours()
         {
-            return objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<MonoBehaviour>()
+            return objects.SelectMany(g => g.components).OfType<MonoBehaviour>()
                 .Where(b => !b.destroyed && b.awoken).ToList();
         }
         #endregion
@@ -232,10 +233,6 @@ namespace UnityEngine
                 go.destroyed = true;
                 objects.Remove(go);
             }
-            else if (obj is Transform t)
-            {
-                DestroyNow(t.gameObject);
-            }
             else if (obj is Component c)
             {
                 DestroyComponent(c);
@@ -270,13 +267,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
         {
-            foreach (Coroutine c in coroutines.Where(c => c.owner == owner && (co == null && routine == null || c == co || c.routine == routine)).ToList())
-            {
-                c.done = true;
-                coroutines.Remove(c);
-            }
+            if (co.owner == owner && coroutines.Remove(co))
+                co.done = true;
         }
 
         private static void Step(Coroutine co)
@@ -299,7 +293,7 @@ namespace UnityEngine
             }
             object y = co.routine.Current;
             co.waitFrame = Time.frameCount;
-            if (y is IEnumerator nested && !(y is CustomYieldInstruction))
+            if (y is IEnumerator nested)
                 y = StartCoroutine(co.owner, nested);
             else if (y is WaitForSeconds w)
                 co.waitUntil = Time.time + w.seconds;
@@ -404,7 +398,6 @@ namespace UnityEngine
             while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 CallAll("FixedUpdate");
                 ResumeCoroutines(Phase.Fixed);

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum PrimitiveType { Quad }
 
     public sealed class GameObject : Object
     {
@@ -15,26 +15,16 @@ namespace UnityEngine
         [NonSerialized] private Transform transformValue;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name) : this(name, Type.EmptyTypes)
-        {
-        }
 
         /// <summary>A RectTransform among the types becomes the object's transform, as in Unity.</summary>
         public GameObject(string name, params Type[] types)
+            : this(name, Engine.BuildingAsset, types.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform))
         {
-            this.name = name;
-            isAsset = Engine.BuildingAsset;
             if (!isAsset)
+            {
                 sceneData = SceneManager.ActiveData;
-            transformValue = (Transform)AddComponentInternal(types.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform), false);
-            if (!isAsset)
                 Engine.Register(this);
+            }
             foreach (Type t in types.Where(t => !typeof(Transform).IsAssignableFrom(t)))
                 AddComponent(t);
         }

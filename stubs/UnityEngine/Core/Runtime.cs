@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -32,17 +31,17 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android, WindowsEditor }
+    public enum RuntimePlatform { IPhonePlayer, Android }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static string identifier => "com.derby.game";
         public static string version => "1.0";
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "derby-data");
-        public static string streamingAssetsPath { get; internal set; } = "StreamingAssets";
+        public static string persistentDataPath { get; internal set; }
+        public static string streamingAssetsPath { get; internal set; }
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void OpenURL(string url)
@@ -95,12 +94,6 @@ namespace UnityEngine
         {
             if (Values.Remove(key))
                 Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static void SetInt(string key, int value) => Set(key, (long)value);

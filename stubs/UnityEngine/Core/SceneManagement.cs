@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         internal sealed class Data
         {
             public string name;
-            public int handle;
         }
 
         private readonly Data data;
@@ -28,22 +27,18 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        private static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-        private static int nextHandle;
+        private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
-        internal static Scene.Data ActiveData { get; private set; } = new Scene.Data { name = "", handle = nextHandle++ };
-        internal static readonly Scene.Data DontDestroyScene = new Scene.Data { name = "DontDestroyOnLoad", handle = nextHandle++ };
+        internal static Scene.Data ActiveData { get; private set; } = new Scene.Data { name = "" };
+        internal static readonly Scene.Data DontDestroyScene = new Scene.Data { name = "DontDestroyOnLoad" };
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>The host's part: a scene name and the code that builds its objects.</summary>
         public static void Register(string name, Action build)
         {
-            scenes.RemoveAll(s => s.Key == name);
-            scenes.Add(new KeyValuePair<string, Action>(name, build));
+            scenes[name] = build;
         }
-
-        internal static int BuildIndex(string name) => scenes.FindIndex(s => s.Key == name);
 
         public static Scene GetActiveScene() => new Scene(ActiveData);
 
@@ -61,18 +56,15 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        /// <summary>Loads a registered scene at once: the host's start and the tests use it.</summary>
+        /// <summary>Loads a registered scene at once: the host's start uses it.</summary>
         public static void LoadNow(string name)
         {
-            int index = BuildIndex(name);
-            if (index < 0)
-                throw new ArgumentException("Scene '" + name + "' is not registered with the player");
-
+            Action build = scenes[name];
             foreach (GameObject go in Engine.LiveObjects().Where(g => g.transform.parent == null && g.sceneData != DontDestroyScene).ToList())
                 Engine.DestroyNow(go);
 
-            ActiveData = new Scene.Data { name = name, handle = nextHandle++ };
-            Engine.BuildScene(scenes[index].Value);
+            ActiveData = new Scene.Data { name = name };
+            Engine.BuildScene(build);
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the bl_CameraOrbit menu camera: orbits its target at a distance and angles, eased toward the view last set.
+// Stand-in for the bl_CameraOrbit menu camera: orbits a point at a distance and angles, eased toward the view last set.
 using System;
 using UnityEngine;
 
@@ -10,7 +10,7 @@ using UnityEngine;
 public struct CameraView
 {
     public bool changeAngle;
-    /// <summary>x: degrees around the target, y: degrees above it.</summary>
+    /// <summary>x: degrees around the point, y: degrees above it.</summary>
     public Vector2 angle;
     public bool changeZoom;
     public float zoom;
@@ -18,50 +18,32 @@ public struct CameraView
 
 public class bl_CameraOrbit : MonoBehaviour
 {
-    public Transform Target;
     public float Distance = 5f;
     public float MinDistance = 2f;
     public float MaxDistance = 10f;
-    /// <summary>x: degrees around the target, y: degrees above it.</summary>
+    /// <summary>x: degrees around the point, y: degrees above it.</summary>
     public Vector2 Angle = new Vector2(0f, 15f);
     public bool AutoRotate = true;
-    /// <summary>Degrees per second around the target while AutoRotate is on.</summary>
+    /// <summary>Degrees per second around the point while AutoRotate is on.</summary>
     public float AutoRotateSpeed = 10f;
     /// <summary>How fast the camera eases toward the distance and angle it should have.</summary>
     public float LerpSpeed = 5f;
 
-    /// <summary>The point looked at, relative to the target.</summary>
+    /// <summary>The point looked at.</summary>
     public Vector3 Offset;
 
-    private static bl_CameraOrbit _main;
     private float currentDistance;
     private Vector2 currentAngle;
 
     /// <summary>
-    /// The scene's orbit camera (the first one awakened, else any found).
+    /// The scene's orbit camera.
     /// </summary>
-    public static bl_CameraOrbit main
-    {
-        get
-        {
-            if (!_main)
-                _main = FindObjectOfType<bl_CameraOrbit>();
-            return _main;
-        }
-    }
+    public static bl_CameraOrbit main => FindObjectOfType<bl_CameraOrbit>();
 
     private void Awake()
     {
-        if (!_main)
-            _main = this;
         currentDistance = Distance;
         currentAngle = Angle;
-    }
-
-    private void OnDestroy()
-    {
-        if (_main == this)
-            _main = null;
     }
 
     public void SetCameraView(CameraView view)
@@ -72,7 +54,7 @@ public class bl_CameraOrbit : MonoBehaviour
             Distance = Mathf.Clamp(Distance + view.zoom, MinDistance, MaxDistance);
     }
 
-    /// <summary>Moves the point the camera orbits, relative to the target.</summary>
+    /// <summary>Moves the point the camera orbits.</summary>
     public void SetPosition(Vector3 offset)
     {
         Offset = offset;
@@ -92,8 +74,7 @@ public class bl_CameraOrbit : MonoBehaviour
 
     private void Place()
     {
-        Vector3 focus = (Target != null ? Target.position : Vector3.zero) + Offset;
-        transform.position = focus + Quaternion.Euler(currentAngle.y, currentAngle.x, 0f) * new Vector3(0f, 0f, -currentDistance);
-        transform.LookAt(focus);
+        transform.position = Offset + Quaternion.Euler(currentAngle.y, currentAngle.x, 0f) * new Vector3(0f, 0f, -currentDistance);
+        transform.LookAt(Offset);
     }
 }

@@ -56,8 +56,7 @@ namespace Firebase.Analytics
             if (!collectionEnabled)
                 return;
             string e = parameters.Length == 0 ? name : name + " {" + string.Join(", ", parameters.Select(p => p.text)) + "}";
-            lock (Logged)
-                Logged.Add(e);
+            Logged.Add(e);
             Debug.Log("[Firebase Analytics] " + e);
         }
     }

@@ -9,11 +9,9 @@ namespace Firebase.Auth
 {
     public interface IUserInfo
     {
-        string DisplayName { get; }
         string Email { get; }
         Uri PhotoUrl { get; }
         string ProviderId { get; }
-        string UserId { get; }
     }
 
     /// <summary>
@@ -21,22 +19,19 @@ namespace Firebase.Auth
     /// </summary>
     internal sealed class ProviderUserInfo : IUserInfo
     {
-        public string DisplayName { get; set; }
         public string Email { get; set; }
         public Uri PhotoUrl { get; set; }
         public string ProviderId { get; set; }
         public string UserId { get; set; }
     }
 
-    public sealed class FirebaseUser : IUserInfo
+    public sealed class FirebaseUser
     {
         internal readonly List<ProviderUserInfo> providers = new List<ProviderUserInfo>();
         internal string password;
 
         public string DisplayName { get; internal set; }
         public string Email { get; internal set; }
-        public Uri PhotoUrl { get; internal set; }
-        public string ProviderId => "firebase";
         public string UserId { get; internal set; }
         public bool IsAnonymous { get; internal set; }
         public bool IsEmailVerified { get; internal set; }
@@ -214,7 +209,7 @@ namespace Firebase.Auth
             string name = phoneNumber == null ? providerId.Split('.')[0] switch { "google" => "Google", "facebook" => "Facebook", "twitter" => "Twitter", _ => "Play Games" } + " User" : null;
             user = NewUser(name);
             user.PhoneNumber = phoneNumber;
-            user.providers.Add(new ProviderUserInfo { ProviderId = providerId, UserId = key, DisplayName = name });
+            user.providers.Add(new ProviderUserInfo { ProviderId = providerId, UserId = key });
             return user;
         }
 

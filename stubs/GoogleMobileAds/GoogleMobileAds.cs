@@ -57,14 +57,8 @@ namespace GoogleMobileAds.Api
     /// <summary>What every format shares: loading on the next frame and the events. No load fails here.</summary>
     public abstract class AdBase
     {
-        internal readonly string adUnitId;
         internal bool loaded;
         internal bool destroyed;
-
-        internal AdBase(string adUnitId)
-        {
-            this.adUnitId = adUnitId;
-        }
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdClosed;
@@ -108,7 +102,7 @@ namespace GoogleMobileAds.Api
 
         private bool hidden;
 
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) : base(adUnitId)
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
         }
 
@@ -144,7 +138,7 @@ namespace GoogleMobileAds.Api
 
     public sealed class InterstitialAd : AdBase
     {
-        public InterstitialAd(string adUnitId) : base(adUnitId)
+        public InterstitialAd(string adUnitId)
         {
         }
 
@@ -162,7 +156,7 @@ namespace GoogleMobileAds.Api
     {
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
-        private RewardBasedVideoAd() : base(null)
+        private RewardBasedVideoAd()
         {
         }
 
@@ -192,7 +186,7 @@ namespace GoogleMobileAds.Api
 
     public sealed class AdLoader : AdBase
     {
-        private AdLoader(string adUnitId) : base(adUnitId)
+        private AdLoader()
         {
         }
 
@@ -202,16 +196,13 @@ namespace GoogleMobileAds.Api
 
         public sealed class Builder
         {
-            private readonly string adUnitId;
-
             public Builder(string adUnitId)
             {
-                this.adUnitId = adUnitId;
             }
 
             public Builder ForUnifiedNativeAd() => this;
 
-            public AdLoader Build() => new AdLoader(adUnitId);
+            public AdLoader Build() => new AdLoader();
         }
     }
 

@@ -17,7 +17,6 @@ namespace UnityEngine.UI.Extensions.ColorPicker
         public ColorChangedEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         /// <summary>

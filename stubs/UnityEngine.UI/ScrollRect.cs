@@ -23,13 +23,11 @@ namespace UnityEngine.UI
         public RectTransform content
         {
             get { return m_Content; }
-            set { m_Content = value; }
         }
 
         public ScrollRectEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public float horizontalNormalizedPosition

@@ -18,7 +18,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         /// <summary>

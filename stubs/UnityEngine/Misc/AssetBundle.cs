@@ -14,7 +14,7 @@ namespace UnityEngine
     /// ({ "texture": true, "width": 512, "height": 512 }) or else a prefab object: { "name", "tag",
     /// "localPosition", "localEulerAngles", "components": [ { "type", "fields" } ], "children": [ ... ] },
     /// every key optional. A field that holds an engine object (or a list or array of them) names it
-    /// by a path: "" or "." is the prefab's root, "Body/Paint" a child below it, and a path starting
+    /// by a path: "." is the prefab's root, "Body/Paint" a child below it, and a path starting
     /// with "Assets/" another asset of the same bundle.
     /// </summary>
     public sealed class AssetBundle : Object
@@ -37,14 +37,13 @@ namespace UnityEngine
         /// </summary>
         public static AssetBundle LoadFromFile(string path)
         {
-            string full = Path.GetFullPath(path);
-            if (!File.Exists(full))
+            if (!File.Exists(path))
             {
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            var root = JObject.Parse(File.ReadAllText(full));
-            return new AssetBundle(full, (JObject)root["assets"] ?? new JObject());
+            var root = JObject.Parse(File.ReadAllText(path));
+            return new AssetBundle(path, (JObject)root["assets"]);
         }
 
         /// <summary>
@@ -79,7 +78,7 @@ namespace UnityEngine
             if (!entries.TryGetValue(key, out JProperty entry))
                 return null;
             if (!loaded.TryGetValue(key, out Object asset))
-                loaded[key] = asset = Build(entry.Name, (JObject)entry.Value);
+                loaded[key] = asset = Build(Path.GetFileNameWithoutExtension(entry.Name), (JObject)entry.Value);
             if (type.IsInstanceOfType(asset))
                 return asset;
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(type))
@@ -104,22 +103,21 @@ namespace UnityEngine
 
         #region Building
 
-        private Object Build(string path, JObject entry)
+        private Object Build(string assetName, JObject entry)
         {
-            string assetName = Path.GetFileNameWithoutExtension(path);
             if ((bool?)entry["texture"] == true)
                 return new Texture2D((int?)entry["width"] ?? 1, (int?)entry["height"] ?? 1) { name = assetName };
-            return BuildPrefab(path, entry);
+            return BuildPrefab(assetName, entry);
         }
 
         /// <summary>
         /// Builds the whole hierarchy first, then sets the fields, so that paths to any object of the
         /// prefab resolve.
         /// </summary>
-        private GameObject BuildPrefab(string path, JObject entry)
+        private GameObject BuildPrefab(string assetName, JObject entry)
         {
             var fields = new List<(Component component, JObject values)>();
-            GameObject root = Engine.AsAsset(() => BuildObject(entry, Path.GetFileNameWithoutExtension(path), null, fields));
+            GameObject root = Engine.AsAsset(() => BuildObject(entry, assetName, null, fields));
             var serializer = JsonSerializer.Create(new JsonSerializerSettings
             {
                 ContractResolver = resolver,
@@ -168,7 +166,7 @@ namespace UnityEngine
             componentTypes ??= typeof(AssetBundle).Assembly.GetTypes()
                 .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
                 .GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
-            return componentTypes.TryGetValue(typeName, out Type type) ? type : throw new InvalidDataException("No component class named '" + typeName + "'.");
+            return componentTypes[typeName];
         }
 
         /// <summary>
@@ -241,7 +239,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Transform t = path == "" || path == "." ? root.transform : root.transform.Find(path);
+                    Transform t = path == "." ? root.transform : root.transform.Find(path);
                     target = t == null ? null
                         : objectType == typeof(GameObject) ? t.gameObject
                         : typeof(Component).IsAssignableFrom(objectType) ? t.GetComponent(objectType)

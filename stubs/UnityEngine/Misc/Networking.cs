@@ -77,7 +77,7 @@ namespace UnityEngine.Networking
         /// </summary>
         public string error { get; private set; }
 
-        public bool isError { get; private set; }
+        public bool isError => error != null;
 
         public UnityWebRequestAsyncOperation Send()
         {
@@ -87,7 +87,6 @@ namespace UnityEngine.Networking
         internal void Finish(Web.Response response)
         {
             error = response.Error;
-            isError = response.Error != null;
             if (response.Body != null && downloadHandler != null)
                 downloadHandler.Received(response.Body);
         }

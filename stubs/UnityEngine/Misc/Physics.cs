@@ -39,8 +39,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
-        public Rigidbody rigidbody => gameObject.GetComponentInParent<Rigidbody>();
         public Vector3 relativeVelocity { get; }
     }
 

@@ -100,15 +100,14 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Nothing is drawn, so a sprite is only its name.
+    /// </summary>
     public sealed class Sprite : Object
     {
-        [NonSerialized] private Texture2D spriteTexture;
-        [NonSerialized] private Rect spriteRect;
-        [NonSerialized] private Vector2 spritePivot;
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { name = texture.name, spriteTexture = texture, spriteRect = rect, spritePivot = pivot };
+            return new Sprite { name = texture.name };
         }
     }
 

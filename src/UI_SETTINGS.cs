@@ -104,17 +104,18 @@ public class UI_SETTINGS : MonoBehaviour
 
     /// <summary>
     /// Index 0..2 maps to LOW, MEDIUM and HIGH. Only HIGH selects quality level 1. LOW and MEDIUM
-    /// both use level 0 and are told apart only by the value passed to CarManager.SetSettings. The
+    /// both use level 0 and are told apart only by the value passed to CarManager.SetSettings. A
+    /// choice that differs from the shown one, or from the quality level it maps to, is taken; the
     /// work runs behind the loading screen.
     /// </summary>
     void Graphics(int value)
     {
-        if (QualitySettings.GetQualityLevel() != value)
+        int level = value == (int)Settings.GraphicLevels.HIGH ? 1 : 0;
+        if (Settings.TempGraphics != (Settings.GraphicLevels)value || QualitySettings.GetQualityLevel() != level)
         {
             LOADING.Show(() =>
             {
                 Settings.TempGraphics = (Settings.GraphicLevels)value;
-                int level = Settings.TempGraphics == Settings.GraphicLevels.HIGH ? 1 : 0;
                 if (QualitySettings.GetQualityLevel() != level)
                 {
                     QualitySettings.SetQualityLevel(level);

@@ -20,6 +20,9 @@ namespace Tests
             Do("UI_SETTINGS.btnClose", "wait 2");
             Assert.Equal(1f, Music.volume);
             Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Do("UI_MENU.btnSettings", "UI_SETTINGS.toggleGraphicsMedium", "wait 2", "UI_SETTINGS.btnApply");
+            Assert.Equal(Settings.GraphicLevels.MEDIUM, Settings.Graphics);
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
             Do("UI_MENU.btnSettings", "UI_SETTINGS.sliderMusic 0.3", "UI_SETTINGS.toggleGraphicsLow", "wait 2", "UI_SETTINGS.btnApply");
             Restart();
             Assert.Equal(0.3f, Music.volume);

@@ -51,6 +51,12 @@ namespace Player
                 case "drop":
                     PhotonCloud.DropConnection();
                     break;
+                case "rpc":
+                    PhotonCloud.SendRpc(words[1], words[2], words[3..]);
+                    break;
+                case "state":
+                    PhotonCloud.SendState(words[1], new Vector3(Parse(words[2]), Parse(words[3]), Parse(words[4])), Quaternion.Euler(0f, Parse(words[5]), 0f), Parse(words[6]));
+                    break;
                 default:
                     GameObject target = Find(words[0]);
                     if (target == null)

@@ -4,7 +4,7 @@ using Player;
 string dataPath = Environment.GetEnvironmentVariable("DERBY_DATA")
     ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "derby");
 Host.Start(dataPath);
-Console.WriteLine("Ready. Commands: <control>, <control> <value>, wait <seconds>, screen, hit <car> <car> <speed>, join <name>, leave <name>, drop, quit");
+Console.WriteLine("Ready. Commands: <control>, <control> <value>, wait <seconds>, screen, hit <car> <car> <speed>, join <name>, leave <name>, drop, rpc <name> <method> <args>, state <name> <x> <y> <z> <yaw> <steer>, quit");
 string line;
 while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 {

@@ -1,4 +1,5 @@
 using ExitGames.Client.Photon;
+using UnityEngine;
 using Xunit;
 using static PhotonNetwork;
 
@@ -18,6 +19,44 @@ namespace Tests
         {
             foreach (char n in names)
                 Do("join " + n);
+        }
+
+        /// <summary>What each remote client's GameInit sends in turn: ready, spawn, initiated, customization, loaded.</summary>
+        static void RemoteClientsStart(string names)
+        {
+            foreach (string message in new[] { "PlayerReady remote-user-{0}", "SpawnOnNetwork 63 {1} {0}001", "Initiated {1}", "SyncVinyl {1} 1A4DCCFF 0 1A4DCCFF 2 FFFFFFFF 000000FF 0.5 1 BFBFBFFF 333333FF 120 0.5", "Loaded {1}" })
+                for (int i = 0; i < names.Length; i++)
+                    Do("rpc " + names[i] + " " + string.Format(message, i + 2, i + 1));
+        }
+
+        [Fact]
+        public void FullRoomPlaysTheMatchThroughTheRemoteClientsMessages()
+        {
+            Search("Classic");
+            Join("abcde");
+            Do("wait 1.5");
+            RemoteClientsStart("abcde");
+            Do("wait 1");
+            string s = Screen();
+            Assert.DoesNotContain("LOADING.window", s);
+            Assert.Contains("CountDownMain: ARENA", s);
+            Assert.Contains("NickName: e", s);
+            Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<CAR_UI>().Count(c => c.transform.Find("Arrow").gameObject.activeSelf));
+            Assert.Equal((6, "a", 2, 1), (PlayersPool.Players.Count, PlayersPool.Players[1].player.name, PlayersPool.Players[1].vehicle.vinyl, PlayersPool.Players[5].vehicle.rims));
+            Do("wait 5");
+            var a = Player.Host.Car("1");
+            Vector3 to = a.transform.position + new Vector3(3, 0, 4);
+            Do(FormattableString.Invariant($"state a {to.x} {to.y} {to.z} 90 15"), "wait 0.1");
+            Assert.InRange(Vector3.Distance(a.transform.position, to), 1f, 4f);
+            Assert.Equal(15f, a.FrontLeftWheelCollider.steerAngle);
+            Do("leave a");
+            Assert.Equal(0, PlayersPool.Players[1].player.Lives);
+            Do("hit player 2 45", "hit player 3 45", "hit 2 1 100", "hit 3 1 100", "hit 4 1 100", "hit 5 1 100", "wait 3.5");
+            Assert.True(UI_GAME_FINISH.IsFinished);
+            Do("UI_GAME_FINISH.btnAccept", "wait 5");
+            Assert.True(CORE.InMenu);
+            Assert.Equal((10045, 102, 7), (Currency.Get(CURRENCY.CASH), Currency.Get(CURRENCY.COINS), Currency.Get(CURRENCY.EXP)));
+            Assert.Equal((1, 90), (Statistics.GamesGet(), Statistics.DamageGet()));
         }
 
         [Fact]

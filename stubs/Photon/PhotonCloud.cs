@@ -1,4 +1,6 @@
-// Stand-in for the Photon cloud's side of Photon PUN (classic): the host or a test adds and removes remote players, drops the connection, or starts over.
+// Stand-in for the Photon cloud's side of Photon PUN (classic): the host or a test adds and removes remote players, delivers what they send, drops the connection, or starts over.
+using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -31,15 +33,60 @@ public static class PhotonCloud
     /// </summary>
     public static void RemoveRemotePlayer(string name)
     {
-        PhotonPlayer remote = PhotonNetwork.playerList.LastOrDefault(p => p != PhotonNetwork.player && p.NickName == name);
+        PhotonPlayer remote = RemotePlayer(name);
         if (remote == null)
-        {
-            Debug.LogWarning("PhotonCloud: no remote player " + name + " in the room.");
             return;
-        }
         PhotonNetwork.room.players.Remove(remote);
         Debug.Log("PhotonCloud: " + name + " left room " + PhotonNetwork.room.Name + ".");
         PhotonNetwork.Raise("OnPhotonPlayerDisconnected", remote);
+    }
+
+    /// <summary>
+    /// An RPC that the remote player of that name sent reaches this client: the [PunRPC] methods of
+    /// that name and argument count on the scene's view that has them (one no player owns), with the
+    /// arguments, given as text, turned into the method's parameter types, and that player as the
+    /// sender.
+    /// </summary>
+    public static void SendRpc(string name, string methodName, params string[] args)
+    {
+        PhotonPlayer remote = RemotePlayer(name);
+        if (remote == null)
+            return;
+        foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>().Where(v => v.viewID < PhotonView.MaxViewIds))
+            if (view.Receive(methodName, args.Length, remote, declared => args.Select((a, i) => Convert.ChangeType(a, declared[i].ParameterType, CultureInfo.InvariantCulture)).ToArray()))
+                return;
+        Debug.LogError("PhotonCloud: no scene view has a [PunRPC] method \"" + methodName + "\" that takes " + args.Length + " argument(s).");
+    }
+
+    /// <summary>
+    /// The state of the remote player's car reaches OnPhotonSerializeView on each view that player
+    /// owns, as a reading stream: position, rotation, then the front wheels' steer angle.
+    /// </summary>
+    public static void SendState(string name, Vector3 position, Quaternion rotation, float steerAngle)
+    {
+        PhotonPlayer remote = RemotePlayer(name);
+        if (remote == null)
+            return;
+        foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>().Where(v => v.owner == remote))
+        {
+            var stream = new PhotonStream();
+            stream.SendNext(position);
+            stream.SendNext(rotation);
+            stream.SendNext(steerAngle);
+            foreach (UnityEngine.MonoBehaviour behaviour in view.GetComponents<UnityEngine.MonoBehaviour>())
+                Engine.Call(behaviour, "OnPhotonSerializeView", new object[] { stream, new PhotonMessageInfo { sender = remote } });
+        }
+    }
+
+    /// <summary>
+    /// The remote player of that name in the room who joined last.
+    /// </summary>
+    static PhotonPlayer RemotePlayer(string name)
+    {
+        PhotonPlayer remote = PhotonNetwork.playerList.LastOrDefault(p => p != PhotonNetwork.player && p.NickName == name);
+        if (remote == null)
+            Debug.LogWarning("PhotonCloud: no remote player " + name + " in the room.");
+        return remote;
     }
 
     /// <summary>

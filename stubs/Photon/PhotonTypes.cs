@@ -78,8 +78,8 @@ public struct PhotonMessageInfo
 }
 
 /// <summary>
-/// The values one OnPhotonSerializeView writes or reads, in order. With one client nothing is sent,
-/// so nothing here makes one.
+/// The values one OnPhotonSerializeView writes or reads, in order. Only PhotonCloud makes one: a
+/// remote player's car state, to read.
 /// </summary>
 public class PhotonStream
 {

@@ -1,4 +1,5 @@
 // Stand-in for Photon PUN (classic): PhotonView, the networked identity of a GameObject, and Photon.MonoBehaviour.
+using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -37,23 +38,34 @@ public class PhotonView : UnityEngine.MonoBehaviour
         if (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient)
             return;
 
-        object[] withInfo = parameters.Append(new PhotonMessageInfo { sender = PhotonNetwork.player }).ToArray();
+        if (!Receive(methodName, parameters.Length, PhotonNetwork.player, declared => parameters))
+            Debug.LogError("PhotonView with ID " + viewID + " has no [PunRPC] method \"" + methodName + "\" that takes " + parameters.Length + " argument(s).");
+    }
+
+    /// <summary>
+    /// Runs each [PunRPC] method of that name on this GameObject that takes argCount arguments, or
+    /// those and a PhotonMessageInfo from the sender; arguments gives them for a method's parameters.
+    /// False when there is none.
+    /// </summary>
+    internal bool Receive(string methodName, int argCount, PhotonPlayer sender, Func<ParameterInfo[], object[]> arguments)
+    {
         bool found = false;
         foreach (var behaviour in GetComponents<UnityEngine.MonoBehaviour>())
         {
             foreach (MethodInfo method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 ParameterInfo[] declared = method.GetParameters();
-                object[] args = declared.Length == parameters.Length ? parameters
-                    : declared.Length == withInfo.Length && declared[^1].ParameterType == typeof(PhotonMessageInfo) ? withInfo : null;
-                if (method.Name != methodName || args == null || !method.IsDefined(typeof(PunRPC)))
+                bool withInfo = declared.Length == argCount + 1 && declared[^1].ParameterType == typeof(PhotonMessageInfo);
+                if (method.Name != methodName || declared.Length != argCount && !withInfo || !method.IsDefined(typeof(PunRPC)))
                     continue;
                 found = true;
+                object[] args = arguments(declared);
+                if (withInfo)
+                    args = args.Append(new PhotonMessageInfo { sender = sender }).ToArray();
                 method.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
         }
-        if (!found)
-            Debug.LogError("PhotonView with ID " + viewID + " has no [PunRPC] method \"" + methodName + "\" that takes " + parameters.Length + " argument(s).");
+        return found;
     }
 }
 

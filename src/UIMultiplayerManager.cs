@@ -24,6 +24,11 @@ public class UIMultiplayerManager : MonoBehaviour
         }
     }
 
+    void Start()
+    {
+        Init();
+    }
+
     void Init()
     {
         // Each call adds another listener, so calling it twice would trigger matchmaking twice.

@@ -209,8 +209,13 @@ public class UI_GAME_FINISH : MonoBehaviour
         if (!main) return;
 
         // Earnings are saved only if the match reached the results screen. Leaving from the pause
-        // menu earlier forfeits them.
-        if (IsFinished) main.SaveData();
+        // menu earlier forfeits them. Saved once: online, Accept stays on screen until the
+        // disconnect loads the menu.
+        if (IsFinished)
+        {
+            main.SaveData();
+            IsFinished = false;
+        }
 
         if (Game.IsOnline)
         {
@@ -239,7 +244,7 @@ public class UI_GAME_FINISH : MonoBehaviour
         }
 
         // Currency is credited for the match, including any bonus or boost already applied to
-        // Result. Repeated Accept calls would credit again.
+        // Result.
         Currency.Debit(new Points(CURRENCY.CASH, Result.CashTotal));
         Currency.Debit(new Points(CURRENCY.COINS, Result.Coins));
         Currency.Debit(new Points(CURRENCY.EXP, Result.Expirience));
@@ -398,8 +403,8 @@ public class UI_GAME_FINISH : MonoBehaviour
 
         // The selected row is scrolled into view, with about four rows visible. For example, 10
         // players with the selection at index 3 gives 1 - 3/6 = 0.5. With four or fewer players
-        // the divisor is ≤ 0, and the result is clamped.
-        float value = 1 - (1f / (GameInit.main.PlayersCount - visibleStrings) * selectedPosition);
+        // every row is visible, and the list stays at the top.
+        float value = GameInit.main.PlayersCount > visibleStrings ? 1 - (1f / (GameInit.main.PlayersCount - visibleStrings) * selectedPosition) : 1;
 
         scrollFinish.verticalNormalizedPosition = Mathf.Clamp(value, 0, 1);
     }

@@ -53,10 +53,23 @@ namespace Tests
             Assert.Equal(0, PlayersPool.Players[1].player.Lives);
             Do("hit player 2 45", "hit player 3 45", "hit 2 1 100", "hit 3 1 100", "hit 4 1 100", "hit 5 1 100", "wait 3.5");
             Assert.True(UI_GAME_FINISH.IsFinished);
-            Do("UI_GAME_FINISH.btnAccept", "wait 5");
+            Do("UI_GAME_FINISH.btnAccept", "UI_GAME_FINISH.btnAccept", "wait 5");
             Assert.True(CORE.InMenu);
             Assert.Equal((10045, 102, 7), (Currency.Get(CURRENCY.CASH), Currency.Get(CURRENCY.COINS), Currency.Get(CURRENCY.EXP)));
             Assert.Equal((1, 90), (Statistics.GamesGet(), Statistics.DamageGet()));
+        }
+
+        [Fact]
+        public void MultiplayerManagerButtonsStartAndCancelTheSearch()
+        {
+            var manager = new GameObject("UIMultiplayerManager");
+            manager.AddComponent<UIMultiplayerManager>();
+            Player.Placeholders.Fill(manager);
+            Game.Set(GameMode.CLASSIC);
+            Do("wait 0.1", "UIMultiplayerManager.buttonQuickMatchSearch", "wait 3");
+            Assert.True(inRoom);
+            Do("UIMultiplayerManager.buttonCancelSearch");
+            Assert.False(connected);
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using GoogleMobileAds.Api;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.DynamicLinks;
 using System.Xml.Linq;
 using Newtonsoft.Json;
@@ -534,41 +535,40 @@ public class TextScript : MonoBehaviour
     //------------------------
     void ButtonRetrieve1()
     {
-        DatabaseRealtime.DB.Child(db_ladder_path).GetValueAsync().ContinueWith(task =>
+        DatabaseRealtime.DB.Child(db_ladder_path).GetValueAsync().ContinueWithOnMainThread(task =>
         {
-            // ContinueWith may run off the Unity main thread. task.Result throws if the read
-            // faulted, and then nothing is logged.
-            UpdateLeaderboardChildrenCalldack(task.Result);
+            // On the main thread, as the UI text needs; a failed read is logged instead.
+            if (LogTaskCompletion(task, "Retrieve")) UpdateLeaderboardChildrenCalldack(task.Result);
         });
     }
     void ButtonRetrieve2()
     {
-        // Each click adds another handler, and none is ever removed. After N clicks, every change
-        // is logged N times.
+        // The handler of an earlier click is removed first, so every change is logged once.
+        DatabaseRealtime.DB.Child(db_ladder_path).ValueChanged -= UpdateLeaderboardListener;
         DatabaseRealtime.DB.Child(db_ladder_path).ValueChanged += UpdateLeaderboardListener;
     }
     void ButtonRetrieve3()
     {
         // LimitToFirst(2) without an ordering returns the first two children by key, not by score.
-        DatabaseRealtime.DB.Child(db_ladder_path).LimitToFirst(2).GetValueAsync().ContinueWith(task =>
+        DatabaseRealtime.DB.Child(db_ladder_path).LimitToFirst(2).GetValueAsync().ContinueWithOnMainThread(task =>
         {
-            UpdateLeaderboardChildrenCalldack(task.Result);
+            if (LogTaskCompletion(task, "Retrieve")) UpdateLeaderboardChildrenCalldack(task.Result);
         });
     }
     void ButtonRetrieve4()
     {
-        DatabaseRealtime.DB.Child(db_ladder_path).OrderByChild(db_ladder_score).GetValueAsync().ContinueWith(task =>
+        DatabaseRealtime.DB.Child(db_ladder_path).OrderByChild(db_ladder_score).GetValueAsync().ContinueWithOnMainThread(task =>
         {
-            UpdateLeaderboardChildrenCalldack(task.Result);
+            if (LogTaskCompletion(task, "Retrieve")) UpdateLeaderboardChildrenCalldack(task.Result);
         });
     }
     void ButtonRetrieve5()
     {
         // With OrderByChild, LimitToFirst(2) returns the two lowest scores. Reversing the list
         // then logs the higher of the two first.
-        DatabaseRealtime.DB.Child(db_ladder_path).OrderByChild(db_ladder_score).LimitToFirst(2).GetValueAsync().ContinueWith(task =>
+        DatabaseRealtime.DB.Child(db_ladder_path).OrderByChild(db_ladder_score).LimitToFirst(2).GetValueAsync().ContinueWithOnMainThread(task =>
         {
-            UpdateLeaderboardChildrenCalldack(task.Result);
+            if (LogTaskCompletion(task, "Retrieve")) UpdateLeaderboardChildrenCalldack(task.Result);
         });
     }
     public void UpdateLeaderboardChildrenCalldack(DataSnapshot result)
@@ -787,7 +787,7 @@ public class TextScript : MonoBehaviour
           FirebaseAnalytics.EventSelectContent,
           new Parameter[] {
                 new Parameter(FirebaseAnalytics.ParameterItemId, itemId),
-                new Parameter(FirebaseAnalytics.ParameterItemName, itemID),
+                new Parameter(FirebaseAnalytics.ParameterItemName, itemName),
                 new Parameter(FirebaseAnalytics.UserPropertySignUpMethod, "Google"),
                 new Parameter("favorite_food", itemName),
                 new Parameter("user_id", uid)});
@@ -904,6 +904,7 @@ public class TextScript : MonoBehaviour
             Texture2D t = ((DownloadHandlerTexture)www.downloadHandler).texture as Texture2D;
             OnLoadedImage(t);
         }
+        www.Dispose();
     }
     IEnumerator GetTexture4(string uri)
     {
@@ -928,11 +929,9 @@ public class TextScript : MonoBehaviour
         int maxLines = 15;
         string message = value.ToString();
         List<string> lines = text0.text.Split('\n').ToList();
-        // Removes at most one line per call, the oldest. Since the new line goes on top, the panel
-        // holds about 17 lines. List.Remove drops the first line equal to the last one, which is
-        // usually the last line itself.
-        if (lines.Count > maxLines)
-            lines.Remove(lines.Last());
+        // Keeps the newest 15 lines, the oldest at the bottom; the new message goes on top.
+        while (lines.Count > maxLines)
+            lines.RemoveAt(lines.Count - 1);
         string result = string.Join("\n", lines.ToArray());
         // New messages are put on top with the local time. Entries that span several lines count
         // as several lines toward the limit.

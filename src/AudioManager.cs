@@ -95,7 +95,7 @@ public class AudioManager : MonoBehaviour
         if (main.corotineRepeatingCheck != null)
             main.StopCoroutine(main.corotineRepeatingCheck);
 
-        if (!main.sourceMusic.isPlaying)
+        if (main.sourceMusic.isPlaying)
             main.sourceMusic.Stop();
 
         main.sourceMusic.clip = null;

@@ -12,19 +12,18 @@ public class CAR_UI : MonoBehaviour
     [SerializeField] private CanvasGroup canvasGroup = default;
 
     /// <summary>
-    /// Skips SetActive when the state already matches. activeInHierarchy is also false under an
-    /// inactive parent, and in that case enabling still calls SetActive.
+    /// Skips SetActive when the object's own state already matches.
     /// </summary>
     public void Arrow(bool enable)
     {
-        if (imgArrow.gameObject.activeInHierarchy == enable)
+        if (imgArrow.gameObject.activeSelf == enable)
             return;
         imgArrow.gameObject.SetActive(enable);
     }
 
     public void NickName(bool enable)
     {
-        if (txtNickName.gameObject.activeInHierarchy == enable)
+        if (txtNickName.gameObject.activeSelf == enable)
             return;
         txtNickName.gameObject.SetActive(enable);
     }

@@ -78,7 +78,7 @@ public class CLASSES : MonoBehaviour
 
             // Step size, e.g. 100 over fullDuration 2 and partDuration 0.1 gives 20 steps of 5. A
             // step below one counts by 1 toward the target.
-            int part = score / (int)(fullDuration / partDuration);
+            int part = score / Mathf.Max(1, (int)(fullDuration / partDuration));
 
             int result = 0;
 

@@ -44,7 +44,8 @@ public class InterstitialReload : MonoBehaviour
     }
     void AutoReLoad()
     {
-        // Cancelling the pending timer restarts the count on every scene load.
+        // Cancelling the pending timer restarts the count on every scene load. One timer runs: the
+        // first entry for the active scene.
         if (reloadCo != null)
         {
             StopCoroutine(reloadCo);
@@ -54,6 +55,7 @@ public class InterstitialReload : MonoBehaviour
             if (data.Value.scene == SceneManager.GetActiveScene().name)
             {
                 reloadCo = StartCoroutine(ReloadNumerator(data.Value));
+                break;
             }
         }
     }

@@ -16,6 +16,8 @@ public class PlayerSync : Photon.MonoBehaviour
     float updateTime;
 
     private float frontWheelAngle;
+    // Init runs from OnPhotonInstantiate and again from Start; the view ID is added to the name once.
+    private bool inited;
 
     void Awake()
     {
@@ -144,7 +146,8 @@ public class PlayerSync : Photon.MonoBehaviour
 
     private void Init()
     {
-        if (!CORE.InGame) return;
+        if (!CORE.InGame || inited) return;
+        inited = true;
 
         if (Game.IsOnline)
         {

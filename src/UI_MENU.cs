@@ -168,10 +168,9 @@ public class UI_MENU : MonoBehaviour {
 			auxcar.transform.SetParent(carPos);
 
 			Rigidbody rigidbodyCar = auxcar.GetComponent<Rigidbody>();
-			// Each assignment replaces the whole constraints value, so only the Z freeze is left
-			// after these two lines.
+			// Both the X and the Z freeze are kept.
 			rigidbodyCar.constraints = RigidbodyConstraints.FreezePositionX;
-			rigidbodyCar.constraints = RigidbodyConstraints.FreezePositionZ;
+			rigidbodyCar.constraints |= RigidbodyConstraints.FreezePositionZ;
 
 			cars.Add(auxcar);
 			auxcar.SetActive(false);

@@ -58,6 +58,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             fixedAccumulator = 0f;
+            Random.rng = new System.Random(1);
         }
 
         public static T AsAsset<T>(Func<T> build)

@@ -216,10 +216,10 @@ namespace UnityEngine
         public static float MoveTowards(float a, float b, float maxDelta) => Abs(b - a) <= maxDelta ? b : a + Sign(b - a) * maxDelta;
     }
 
-    /// <summary>Seeded once, so a run with the same inputs repeats itself.</summary>
+    /// <summary>Seeded at each start of the player, so a run with the same inputs repeats itself.</summary>
     public static class Random
     {
-        private static System.Random rng = new System.Random(1);
+        internal static System.Random rng = new System.Random(1);
 
         /// <summary>The upper bound is exclusive.</summary>
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);

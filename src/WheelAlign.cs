@@ -19,7 +19,6 @@ public class WheelAlign : MonoBehaviour
         if (!active)
             return;
         Vector3 Position;
-        Quaternion Rotation;
 
         Vector3 center = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
         RaycastHit hit;
@@ -39,7 +38,6 @@ public class WheelAlign : MonoBehaviour
 
         transform.position = Position;
         // Steering is applied as yaw about the collider's up axis.
-        Rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler(0, CorrespondingCollider.steerAngle, transform.rotation.z);
-        transform.rotation = Rotation;
+        transform.rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler(0, CorrespondingCollider.steerAngle, transform.rotation.z);
     }
 }

@@ -11,10 +11,7 @@ public class WheelCaliper : MonoBehaviour
 
     void Update()
     {
-        Quaternion Rotation;
-
-        Rotation = CorrespondingCollider.transform.localRotation * Quaternion.Euler(0, CorrespondingCollider.steerAngle, 0);
-        transform.localRotation = Rotation;
+        transform.localRotation = CorrespondingCollider.transform.localRotation * Quaternion.Euler(0, CorrespondingCollider.steerAngle, 0);
     }
 }
 #endregion

@@ -399,12 +399,12 @@ public class UI_GAME_FINISH : MonoBehaviour
 
         listRanks[selectedPosition].Select();
 
-        int visibleStrings = 4;
+        int visibleRows = 4;
 
         // The selected row is scrolled into view, with about four rows visible. For example, 10
         // players with the selection at index 3 gives 1 - 3/6 = 0.5. With four or fewer players
         // every row is visible, and the list stays at the top.
-        float value = GameInit.main.PlayersCount > visibleStrings ? 1 - (1f / (GameInit.main.PlayersCount - visibleStrings) * selectedPosition) : 1;
+        float value = GameInit.main.PlayersCount > visibleRows ? 1 - (1f / (GameInit.main.PlayersCount - visibleRows) * selectedPosition) : 1;
 
         scrollFinish.verticalNormalizedPosition = Mathf.Clamp(value, 0, 1);
     }

@@ -150,9 +150,9 @@ public class CARS
 
     #region Vinyl
 	
-	public static void VinylSet(int carID, int vinylID)
+	public static void VinylSet(int carID, int vinylKey)
 	{
-		PlayerPrefs.SetInt(keyVinyl + carID, vinylID);
+		PlayerPrefs.SetInt(keyVinyl + carID, vinylKey);
 	}
 	
 	public static int VinylGet(int id)

@@ -286,15 +286,14 @@ public class CORE : MonoBehaviour
     {
         // The digit count is 1 to 5, the upper bound is exclusive; names run from "Driver0" to
         // "Driver99999" and may repeat.
-        int value = Random.Range(1, 6);
+        int digitCount = Random.Range(1, 6);
         var rand = new System.Random();
         var nameBuilder = new System.Text.StringBuilder();
 
-        for (int i = 0; i < value; i++)
+        for (int i = 0; i < digitCount; i++)
         {
             const string chars = "0123456789";
-            char c = chars[rand.Next(0, chars.Length)];
-            nameBuilder.Append(c);
+            nameBuilder.Append(chars[rand.Next(0, chars.Length)]);
         }
 
         return "Driver" + nameBuilder;

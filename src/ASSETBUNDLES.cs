@@ -93,15 +93,15 @@ public class ASSETBUNDLES : MonoBehaviour
 	/// </summary>
 	private void LoadMenuResources(UnityAction FinishCall)
 	{
-        LoadBundleAsync(bundleVinyls, ab => {LoadingProgress(ab);}, () => {
-            LoadBundleAsync(bundleCars, ab => { LoadingProgress(ab); }, FinishCall);
+        LoadBundleAsync(bundleVinyls, progress => {LoadingProgress(progress);}, () => {
+            LoadBundleAsync(bundleCars, progress => { LoadingProgress(progress); }, FinishCall);
 		});
 	}
 
     public void LoadGameResources(UnityAction FinishCall)
     {
-        LoadBundleAsync(bundleArenas, ab => { LoadingProgress(ab); }, () => {
-            LoadBundleAsync(bundleExtentions, ab => { LoadingProgress(ab); }, FinishCall);
+        LoadBundleAsync(bundleArenas, progress => { LoadingProgress(progress); }, () => {
+            LoadBundleAsync(bundleExtentions, progress => { LoadingProgress(progress); }, FinishCall);
         });
     }
 

@@ -58,17 +58,17 @@ public class UI_SETTINGS : MonoBehaviour
         toggleGraphicsLow.onValueChanged.AddListener((bool isOn) =>
         {
             if (isOn)
-                Graphics(0);
+                Graphics((int)Settings.GraphicLevels.LOW);
         });
         toggleGraphicsMedium.onValueChanged.AddListener((bool isOn) =>
         {
             if (isOn)
-                Graphics(1);
+                Graphics((int)Settings.GraphicLevels.MEDIUM);
         });
         toggleGraphicsHigh.onValueChanged.AddListener((bool isOn) =>
         {
             if (isOn)
-                Graphics(2);
+                Graphics((int)Settings.GraphicLevels.HIGH);
         });
 
         pnlRemoveAds.SetActive(AdmobAd.IsAds);

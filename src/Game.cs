@@ -82,11 +82,10 @@ public class Game
     {
         get
         {
-            var _id = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+            var sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-            // The casts depend on the SCENE_STATE order. Any scene other than "Menu" or "Game"
-            // counts as NON_GAME.
-            return (SCENE_STATE)(_id == "Menu" ? 0 : _id == "Game" ? 1 : 2);
+            // Any scene other than "Menu" or "Game" counts as NON_GAME.
+            return sceneName == "Menu" ? SCENE_STATE.MENU : sceneName == "Game" ? SCENE_STATE.GAME : SCENE_STATE.NON_GAME;
         }
     }
 

@@ -186,7 +186,7 @@ public class MatchMaking : MonoBehaviour
 
             // A listed room whose properties have no "m" entry gives null here, and casting null
             // to int throws.
-            if ((GameMode)(int)room.CustomProperties[LobbyProperties[0]] != (GameMode)(int)hash[LobbyProperties[0]])
+            if ((int)room.CustomProperties[LobbyProperties[0]] != (int)hash[LobbyProperties[0]])
                 continue;
 
             if (room.MaxPlayers != System.Convert.ToByte(Game.Settings.MaxPlayers))

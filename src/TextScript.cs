@@ -502,7 +502,7 @@ public class TextScript : MonoBehaviour
             // At this point in the transaction, mutableData.Value may be null.This can happen when:
             //  a) This is the first time the transaction is run and no cached data was available
             //  b) Some external code has deleted this data at path MutableData.Value = null;
-            bool newBoard = mutableData.Value is Dictionary<string, object>;
+            bool hasBoard = mutableData.Value is Dictionary<string, object>;
             bool hasChild = mutableData.HasChild(db_ladder_score);
 
             // Test to see if this change is a new high score
@@ -511,11 +511,11 @@ public class TextScript : MonoBehaviour
             // The score is written when nothing is stored yet, when the stored node has no score,
             // or when the new score is higher. Every other case aborts and leaves the stored data
             // as it is.
-            if (!newBoard || !hasChild || newScore)
+            if (!hasBoard || !hasChild || newScore)
             {
                 // The existing node is reused when it is a dictionary, so fields other than score
                 // and uID stay in place. Otherwise a fresh dictionary is made.
-                Dictionary<string, object> userScore = newBoard ? (Dictionary<string, object>)mutableData.Value : new Dictionary<string, object>();
+                Dictionary<string, object> userScore = hasBoard ? (Dictionary<string, object>)mutableData.Value : new Dictionary<string, object>();
                 foreach (var item in ladder)
                     userScore[item.Key] = item.Value;
 

@@ -719,7 +719,7 @@ public class TextScript : MonoBehaviour
             Texture2D iconTexture = nativeAd.GetIconTexture();
             icon = GameObject.CreatePrimitive(PrimitiveType.Quad);
             icon.transform.position = new Vector3(1, 1, 1);
-            icon.transform.localScale = new Vector3(1, 1, 1);
+            icon.transform.localScale = Vector3.one;
             icon.GetComponent<Renderer>().material.mainTexture = iconTexture;
             if (!nativeAd.RegisterIconImageGameObject(icon))
             {
@@ -737,7 +737,7 @@ public class TextScript : MonoBehaviour
             Texture2D logoTexture = ad.GetAdChoicesLogoTexture();
             icon = GameObject.CreatePrimitive(PrimitiveType.Quad);
             icon.transform.position = new Vector3(1, 1, 1);
-            icon.transform.localScale = new Vector3(1, 1, 1);
+            icon.transform.localScale = Vector3.one;
             icon.GetComponent<Renderer>().material.mainTexture = logoTexture;
             if (!ad.RegisterAdChoicesLogoGameObject(icon))
             {

@@ -856,12 +856,12 @@ public class TextScript : MonoBehaviour
 
     DateTime GetTime(UInt64 time)
     {
-        DateTime lastSignInTimestamp = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        DateTime epoch = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         // The value is divided by 100 before it is treated as ticks of 100 ns. So the input counts
         // units of 10 ns from the 2000-01-01 UTC epoch. Example: 1,000,000,000 becomes 10,000,000
         // ticks, which is 1 second after the epoch.
         Int64 ticks = (Int64)(time / 100);
-        return lastSignInTimestamp.AddTicks(ticks);
+        return epoch.AddTicks(ticks);
     }
 
     #region FB

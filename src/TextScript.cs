@@ -901,8 +901,7 @@ public class TextScript : MonoBehaviour
         else
         {
             // On success the handler is a DownloadHandlerTexture, because GetTexture created it.
-            Texture2D t = ((DownloadHandlerTexture)www.downloadHandler).texture as Texture2D;
-            OnLoadedImage(t);
+            OnLoadedImage(((DownloadHandlerTexture)www.downloadHandler).texture);
         }
         www.Dispose();
     }

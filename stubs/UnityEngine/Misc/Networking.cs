@@ -140,7 +140,7 @@ namespace UnityEngine.Networking
         /// </summary>
         internal static Texture2D DecodeTexture(byte[] bytes)
         {
-            bool png = bytes != null && bytes.Length >= 24 && bytes[0] == 0x89 && bytes[1] == (byte)'P' && bytes[2] == (byte)'N' && bytes[3] == (byte)'G';
+            bool png = bytes != null && bytes.Length >= 24 && bytes[0] == 0x89 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G';
             if (!png)
                 return new Texture2D(8, 8);
             int width = (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];

@@ -270,9 +270,8 @@ public class CORE : MonoBehaviour
         Settings.SaveSFX(startSFX);
         Settings.SaveGraphics(startGraphics);
 
-        // Debit adds to the balance, so this grants the welcome sums.
-        Currency.Debit(c1);
-        Currency.Debit(c2);
+        Currency.Add(c1);
+        Currency.Add(c2);
 
         // Unlocks the starting car and makes it the selected one.
         CARS.CarSet(CONTENT.CARS.ElementAt(c).Key);

@@ -27,7 +27,7 @@ public class Currency
     /// Adds the amount; negative values would subtract. Non-coin or cash types other than EXP are
     /// ignored.
     /// </summary>
-    public static void Debit(Points c)
+    public static void Add(Points c)
     {
         switch (c.currency)
         {
@@ -63,7 +63,7 @@ public class Currency
     /// <summary>
     /// Subtracts without a floor; only Buy checks the balance first.
     /// </summary>
-    public static void Credit(Points c)
+    public static void Subtract(Points c)
     {
         switch (c.currency)
         {
@@ -102,7 +102,7 @@ public class Currency
             // The success action runs before the charge, so anything it reads still sees the old
             // balance.
             successAction();
-            Currency.Credit(c);
+            Currency.Subtract(c);
         }
         else
         {

@@ -11,6 +11,6 @@ public class RewardButton : MonoBehaviour
 
     public void RewardPlay()
     {
-        AdmobAd.rewardedVideo.Show(() => Currency.Debit(reward));
+        AdmobAd.rewardedVideo.Show(() => Currency.Add(reward));
     }
 }

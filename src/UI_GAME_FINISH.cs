@@ -245,9 +245,9 @@ public class UI_GAME_FINISH : MonoBehaviour
 
         // Currency is credited for the match, including any bonus or boost already applied to
         // Result.
-        Currency.Debit(new Points(CURRENCY.CASH, Result.CashTotal));
-        Currency.Debit(new Points(CURRENCY.COINS, Result.Coins));
-        Currency.Debit(new Points(CURRENCY.EXP, Result.Expirience));
+        Currency.Add(new Points(CURRENCY.CASH, Result.CashTotal));
+        Currency.Add(new Points(CURRENCY.COINS, Result.Coins));
+        Currency.Add(new Points(CURRENCY.EXP, Result.Expirience));
 
         // Currency is saved regardless. Statistics are recorded only when the mode enables them.
         if (!Game.Settings.Statistics) return;

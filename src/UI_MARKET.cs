@@ -138,7 +138,7 @@ public class UI_MARKET : MonoBehaviour, IStoreListener
         }
         else
         {
-            Currency.Debit(main.goods.Find(x => x.productID == productID).points);
+            Currency.Add(main.goods.Find(x => x.productID == productID).points);
         }
 
         return PurchaseProcessingResult.Complete;

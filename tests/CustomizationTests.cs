@@ -61,7 +61,7 @@ namespace Tests
         [Fact]
         public void PurchaseWithoutMoneyOpensTheMarketAndSavesNothing()
         {
-            Currency.Credit(new Points(CURRENCY.COINS, 100));
+            Currency.Subtract(new Points(CURRENCY.COINS, 100));
             C("btnRims", "scrollRims 2", "priceRims/PanelPrice.btnBuy");
             Assert.Contains("UI_MARKET.pnlMarket", Screen());
             Assert.False(CARS.RimsIs(UI_MENU.CarID));

@@ -43,7 +43,7 @@ namespace Tests
         [Fact]
         public void BuyingChargesOrOpensTheMarket()
         {
-            Currency.Credit(new Points(CURRENCY.CASH, 6000));
+            Currency.Subtract(new Points(CURRENCY.CASH, 6000));
             Go(1);
             Do("UI_MENU.btnBuy");
             Assert.Contains("UI_MARKET.pnlMarket", Screen());
@@ -65,13 +65,13 @@ namespace Tests
         [Fact]
         public void LevelIsExperienceOverTheLimit()
         {
-            Currency.Debit(new Points(CURRENCY.EXP, 1999));
+            Currency.Add(new Points(CURRENCY.EXP, 1999));
             Restart();
             Go(2);
             Assert.Contains("txtLevel:   1", Screen());
             Assert.Equal(999, UI_MENU.main.barExp.value);
             Assert.Contains("txtBuy: LEVEL 2", Screen());
-            Currency.Debit(new Points(CURRENCY.EXP, 1));
+            Currency.Add(new Points(CURRENCY.EXP, 1));
             Restart();
             Go(2);
             Do("UI_MENU.btnBuy");

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.Serialization;
 using UnityEngine.Events;
 using System.Linq;
 
@@ -14,11 +15,14 @@ public class CORE : MonoBehaviour
     #region Var
     [Header("Main")]
     [SerializeField]
-    private int c;                              //Index of the starting car
+    [FormerlySerializedAs("c")]
+    private int startCar;                       //Index of the starting car
     [SerializeField]
-    private Points c1;                          //Welcome sum
+    [FormerlySerializedAs("c1")]
+    private Points welcomeCash;                 //Welcome sum
     [SerializeField]
-    private Points c2;
+    [FormerlySerializedAs("c2")]
+    private Points welcomeCoins;
     [SerializeField]
     private int expLimit;
 
@@ -270,11 +274,11 @@ public class CORE : MonoBehaviour
         Settings.SaveSFX(startSFX);
         Settings.SaveGraphics(startGraphics);
 
-        Currency.Add(c1);
-        Currency.Add(c2);
+        Currency.Add(welcomeCash);
+        Currency.Add(welcomeCoins);
 
         // Unlocks the starting car and makes it the selected one.
-        CARS.CarSet(CONTENT.CARS.ElementAt(c).Key);
+        CARS.CarSet(CONTENT.CARS.ElementAt(startCar).Key);
         Statistics.NickNameSet(GetRandomNickName());
 
         Game.Set(Mode);

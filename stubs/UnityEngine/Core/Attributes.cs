@@ -31,3 +31,13 @@ namespace UnityEngine
         public ContextMenu(string itemName) { }
     }
 }
+
+namespace UnityEngine.Serialization
+{
+    /// <summary>The name a serialized field had before: scene and prefab data saved under it still load.</summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class FormerlySerializedAsAttribute : Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName) { }
+    }
+}

@@ -338,7 +338,7 @@ public class UI_MENU : MonoBehaviour {
 		// From the new-car slot, LEFT wraps to the last car and RIGHT to the first, so the slot
 		// sits between the two ends of the list.
 		Select(carSelectType == CarSelectType.NEWCAR ?
-			(direction == CarSelectDirection.LEFT ? cars.Count-1 : (direction == CarSelectDirection.RIGHT ? 0 : 0)) :
+			(direction == CarSelectDirection.LEFT ? cars.Count-1 : 0) :
 			(direction == CarSelectDirection.LEFT ? CarArrayID-1 : CarArrayID+1));
 	}
 
